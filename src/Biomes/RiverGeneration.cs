@@ -1,0 +1,59 @@
+namespace Braroria.Biomes {
+	public class RiverGeneration : GenerationLayer {
+		private int thickness;
+
+		public RiverGeneration(long seed, GenerationLayer parent, int thickness) : base(seed) {
+            this.parent = parent;
+            this.thickness = thickness;
+        }
+		
+		public override int[] GetData(int areaX, int areaY, int areaWidth, int areaHeight) {
+			 int areaX1 = areaX - 1;
+			 int areaY1 = areaY - 1;
+			 int newAreaWidth = areaWidth + 2;
+			 int newAreaHeight = areaHeight + 2;
+			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			
+			int[] output = IntCache.GetCachedArray(areaWidth * areaHeight);
+			
+			for (int y = 0; y < areaHeight; y++) {
+				for (int x = 0; x < areaWidth; x++) {
+					 int surround1 = input[x + (y + 1) * newAreaWidth];
+					 int surround2 = input[x + 2 + (y + 1) * newAreaWidth];
+					 int surround3 = input[x + 1 + y * newAreaWidth];
+					 int surround4 = input[x + 1 + (y + 2) * newAreaWidth];
+					 int value = input[x + 1 + (y + 1) * newAreaWidth];
+					
+					// A cell equal to all four edge neighbours gets −1. Any difference marks it 7,
+					// so rivers trace boundaries between the parent's values.
+					if (value == surround1 && value == surround3 && value == surround2 && value == surround4) {
+						output[x + y * areaWidth] = -1;
+					} else {
+						output[x + y * areaWidth] = 7;
+					}
+				}
+			}
+			
+			// A thickness of 1 or less skips this widening. Each pass turns a cell into 7 when the
+			// cell at x+1, y+1 or both holds 7.
+			for (int i = 0; i < (this.thickness - 1); i++) {
+				for (int j = 0; j < input.Length; j++) {
+					input[j] = output[j];
+				}
+				for (int y = 0; y < areaHeight; y++) {
+					for (int x = 0; x < areaWidth; x++) {
+						 int surround1 = input[x + (y + 1) * areaWidth];
+						 int surround2 = input[x + 1 + y * areaWidth];
+						 int surround3 = input[x + 1 + (y + 1) * areaWidth];
+						
+						if (surround1 == 7 || surround2 == 7 || surround3 == 7) {
+							output[x + y * areaWidth] = 7;
+						}
+					}
+				}
+			}
+			
+			return output;
+		}
+	}
+}
