@@ -203,8 +203,9 @@ namespace Braroria
             for (int i = 0; i < structuresChance.Length; i++)
                 structuresChance[i] = 0;
 
-            // structureBiomes is never cleared, so biomes from earlier chunks stay in the pick
-            // list.
+            for (int i = 0; i < structureBiomes.Length; i++)
+                structureBiomes[i].Clear();
+
             for (int i = 0; i < chunk.biomeData.Length; i++)
             {
                 for (int j = 0; j < chunk.biomeData[i].structureTypes.Length; j++)
@@ -290,12 +291,14 @@ namespace Braroria
             for (int i = 0; i < herdsChance.Length; i++)
                 herdsChance[i] = 0;
 
+            for (int i = 0; i < herdBiomes.Length; i++)
+                herdBiomes[i].Clear();
+
             for (int i = 0; i < chunk.biomeData.Length; i++)
             {
                 for (int j = 0; j < chunk.biomeData[i].herdTypes.Length; j++)
                 {
                     herdsChance[(int)chunk.biomeData[i].herdTypes[j]] += chunk.biomeData[i].herdSpawnChance[j];
-                    // herdBiomes is never cleared either, so the lists keep growing across chunks.
                     herdBiomes[(int)chunk.biomeData[i].herdTypes[j]].Add(chunk.biomeData[i]);
                 }
             }

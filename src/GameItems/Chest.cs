@@ -1,4 +1,5 @@
 using Braroria.Screens;
+using Enums;
 using UnityEngine;
 
 namespace Braroria.GameItems
@@ -54,7 +55,7 @@ namespace Braroria.GameItems
 
 		    // Contents are fetched before DeleteChest removes them. Every non-null slot is dropped
 		    // as a pickup at the chest's position.
-		    ChestData cData = ChestManager.Instance.GetContents(blockInfo.index);
+		    ChestData cData = ChestManager.Instance.GetContents(blockInfo.worldIndex);
 
 			if (cData != null)
 			{

@@ -32,9 +32,9 @@ namespace Braroria.GameItems
 			// This is a squared distance, so the limit of 9 is 3 units.
 			float distance = Vector3.SqrMagnitude(blockInfo.GetPosition() - Player.Instance.transform.position);
 
-			if (distance > CloseGUIDistance)
+			if (distance > CloseGUIDistance && UIManager.Instance.state == UIManager.State.Crafting)
 			{
-				// Closes whatever screen is open, not only crafting.
+				// Closes the crafting screen only; with nothing open CloseGUI would open options.
 				UIManager.Instance.CloseGUI();
 			}
 		}

@@ -75,6 +75,8 @@ namespace Braroria.Generators
 
                 if (lowerY < 1)
                     lowerY = 1;
+                if (upperY > WorldSettings.Instance.totalWorldHeight)
+                    upperY = WorldSettings.Instance.totalWorldHeight;
 
                 // Once carving has begun, a step past half length that cleared nothing ends the
                 // ravine.
