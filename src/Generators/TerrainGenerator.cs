@@ -20,14 +20,10 @@ namespace Braroria.Generators
             noiseValues = new FractalNoise(GameData.Instance.worldSeed);
         }
 
-        public static void FillBiomes(Chunk chunk)
-        {
-            int width = ChunkManager.Instance.chunkWidth;
-            BiomeManager.Instance.biomeMap.GetBiomesForGeneration(ref biomes, ref rainfall, chunk.indexX, chunk.indexZ, width, width);
-            System.Array.Copy(biomes, chunk.biomeData, width * width);
-        }
-
-        public static void Generate(Chunk chunk)
+        /// <summary>
+        /// fillBlocks false gives a chunk loaded from a save its biomes and ground heights only.
+        /// </summary>
+        public static void Generate(Chunk chunk, bool fillBlocks = true)
         {
             int width = ChunkManager.Instance.chunkWidth;
             int border = width + 2;
@@ -61,6 +57,8 @@ namespace Braroria.Generators
 
                     chunk.biomeData[z * width + x] = biome;
                     chunk.groundHeights[z * width + x] = Mathf.CeilToInt((float)height) - 1;
+                    if (!fillBlocks)
+                        continue;
                     System.Random random = new System.Random(GameData.Instance.worldSeed ^ ((chunk.indexX + x) * 73856093) ^ ((chunk.indexZ + z) * 19349663));
                     for (int y = 0; y < ChunkManager.Instance.chunkHeight; y++)
                     {

@@ -100,7 +100,7 @@ namespace Braroria
             }
             else
             {
-                TerrainGenerator.FillBiomes(chunk);
+                TerrainGenerator.Generate(chunk, false);
             }
             chunk.RebuildMeshInstantly();
 
