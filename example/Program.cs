@@ -198,9 +198,10 @@ namespace Example
             if (InventoryScreen.Instance.gameObject.activeSelf)
             {
                 int tabs = InventoryScreen.Instance.tabElements.Count(t => t.gameObject.activeSelf);
-                int slots = InventoryScreen.Instance.currentItemSlots.Count(s => s.gameObject.activeInHierarchy);
+                int headings = InventoryScreen.Instance.itemGroupsLayout.GetComponentsInChildren<HUD.InventoryGroupHeading>().Length;
+                int slots = InventoryScreen.Instance.itemGroupsLayout.GetComponentsInChildren<HUD.DropGridItem>().Length;
                 int icons = InventoryScreen.Instance.inventoryItems.Count(i => i != null && i.gameObject.activeSelf);
-                fields["inventory screen"] = tabs + " tabs, " + slots + " slots, " + icons + " icons";
+                fields["inventory screen"] = tabs + " tabs, " + slots + " slots, " + icons + " icons, " + headings + " headings";
             }
             Sprite map = MiniMap.Instance.mapImage.sprite;
             fields["map"] = map == null ? "none" : map.texture.width + "x" + map.texture.height + " centre " + ColourName(map.texture.GetPixel(map.texture.width / 2, map.texture.height / 2));

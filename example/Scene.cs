@@ -451,10 +451,13 @@ namespace Example
 
             InventoryScreen inventory = Screen<InventoryScreen>(canvas, "InventoryScreen");
             inventory.mainTransition = inventory.gameObject.AddComponent<TransitionGroup>();
-            RectTransform tab = Rect("Tab", 64, typeof(InventoryTabUI), typeof(Image), typeof(TransitionalObject));
+            RectTransform tab = Rect("Tab", 64, typeof(InventoryTabUI), typeof(Image));
             InventoryTabUI tabUI = tab.GetComponent<InventoryTabUI>();
             tabUI.tabBacking = tab.GetComponent<Image>();
-            tabUI.transition = tab.GetComponent<TransitionalObject>();
+            // The selected highlight fades, not the tab itself, so unselected tabs stay clickable.
+            tabUI.transition = Rect("Highlight", 64, typeof(TransitionalObject)).GetComponent<TransitionalObject>();
+            tabUI.transition.transform.SetParent(tab, false);
+            tabUI.transition.gameObject.SetActive(false);
             tabUI.icon = Rect("Icon", 32, typeof(Image)).GetComponent<Image>();
             tabUI.icon.transform.SetParent(tab, false);
             Engine.MarkPrefab(tab.gameObject);

@@ -386,6 +386,7 @@ namespace UnityEngine
                 IEnumerator top = stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); } catch (Exception e) { Engine.Report(e); Finish(); return; }
+                if (done) return;
                 if (!moved) { stack.Pop(); continue; }
                 object y = top.Current;
                 waitFrame = Time.frameCount; wait = Wait.NextFrame;

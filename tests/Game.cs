@@ -19,6 +19,9 @@ namespace Tests
                 saveFolder = Path.Combine(Path.GetTempPath(), "braroria-tests", System.Guid.NewGuid().ToString("N"));
             }
             Application.persistentDataPath = saveFolder;
+            // The game's statics outlive a scene; a screen left open by an earlier test would
+            // keep world clicks off.
+            Braroria.BlockEvents.clickingDisabled = false;
             Example.Scene.Build();
             return saveFolder;
         }

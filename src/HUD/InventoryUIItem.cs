@@ -18,10 +18,14 @@ namespace HUD
 
 		public void Reset(int gridIndex, int inventoryIndex, int groupIndex)
 		{
+			ItemData previous = data;
 			this.gridIndex = gridIndex;
 			this.inventoryIndex = inventoryIndex;
 			this.groupIndex = groupIndex;
 			data = ItemDatabase.Instance.inventory[inventoryIndex];
+			// A pooled icon handed to another item no longer stands for its previous one.
+			if (previous != null && previous != data && previous.visuals == this)
+				previous.visuals = null;
 			if (icon != null)
 				icon.sprite = ItemDatabase.Instance.GetIcon(data);
 		}

@@ -111,11 +111,13 @@ namespace Braroria.Screens
 		{
 			mainTransition.TriggerGroupTransition();
 			InitialiseTabs();
-			// On the first Show no tab has been chosen yet, so tab 0 is clicked through the tab
-			// component to give it the selected sprite and transition.
-			if(previousTabIndex == -1)
+			// On the first Show no tab has been chosen yet, and the chosen tab may have gone with
+			// its super group, so tab 0 is clicked through the tab component to give it the
+			// selected sprite and transition.
+			if(previousTabIndex == -1 || previousTabIndex >= superGroups.Count)
 			{
-				previousTabIndex = 0;
+				if(previousTabIndex == -1)
+					previousTabIndex = 0;
 				tabElements[0].ClickedTab();
 			}
 			// When the first Show has just clicked tab 0 through the tab component, that tab is

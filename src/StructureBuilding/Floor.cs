@@ -112,14 +112,12 @@ namespace Braroria.StructureBuilding
             {
                 if (previousLength != length)
                 {
-                    // A longer floor is only logged. The rebuild still uses the raw length, while
-                    // previousLength stores the clamped value, so an oversized length rebuilds on
-                    // every frame.
+                    // A longer floor is logged and cut to the chunk width, so it is rebuilt once.
                     if(length > ChunkManager.Instance.chunkWidth)
                     {
                         Debug.LogError("Currently the max floor length can only be the same as the chunk width. If the structure builder proves useful I will return and remove this limitation (Its a complex task)");
                     }
-                    previousLength = Mathf.Clamp(length, 0, ChunkManager.Instance.chunkWidth);
+                    previousLength = length = Mathf.Clamp(length, 0, ChunkManager.Instance.chunkWidth);
                     Rebuild();
                 }
                 // This keeps the main chunk's height limit at the full chunk height, every frame.

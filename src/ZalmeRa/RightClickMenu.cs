@@ -15,5 +15,12 @@ namespace ZalmeRa
 		{
 			Instance = this;
 		}
+
+		private void Update()
+		{
+			// UIManager suppresses the menu when a screen opens; it comes back once all are closed.
+			if (supressMenu && Braroria.Screens.UIManager.Instance.state == Braroria.Screens.UIManager.State.None)
+				supressMenu = false;
+		}
 	}
 }
