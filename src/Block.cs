@@ -122,8 +122,8 @@ namespace Braroria {
             }
 
             chunk.needsSaved = true;
-            chunk.RebuildMeshInstantly();
             ExpandWater(blockInfo);
+            chunk.RebuildMeshInstantly();
         }
 
         /// <summary>
@@ -189,12 +189,12 @@ namespace Braroria {
             Block block = BlockDatabase.Instance.blocks[(int)data];
             if (block.groupType == Enums.ItemGroups.Water && data != BlockType.PlayerPlacedWater) {
                 BlockType newData;
-                // Water below the broken block turns it into spreading water; water to the side or
-                // above turns it into air.
+                // Water to the side or above flows into the broken block; water below does not
+                // rise into it, so it stays air.
                 if (currentIndex.Y < blockInfo.index.Y)
-                    newData = BlockType.PlayerPlacedWater;
-                else
                     newData = BlockType.Air;
+                else
+                    newData = BlockType.PlayerPlacedWater;
                 blockInfo.chunk.SetBlock(blockInfo.index, newData, true);
                 Debug.Log("Original: "+data.ToString()+" "+blockInfo.index.ToString()+" New: "+newData.ToString()+" "+currentIndex.ToString());
             }
@@ -229,10 +229,10 @@ namespace Braroria {
 
             if (block.isDecoration) {
                 blockInfo.chunk.needsSaved = true;
-                blockInfo.chunk.SetBlockDirection(blockInfo.index.X, blockInfo.index.Y, blockInfo.index.Z, Player.Instance.GetDirectionFacing(true));
                 // Goes through DestroyBlock so the decoration drops its items and the water and
-                // gravity checks run.
+                // gravity checks run; the facing is set after it, as its SetBlock resets it.
                 block.DestroyBlock(blockInfo, data);
+                blockInfo.chunk.SetBlockDirection(blockInfo.index.X, blockInfo.index.Y, blockInfo.index.Z, Player.Instance.GetDirectionFacing(true));
                 block = blockInfo.GetBlock();
                 var events = CameraEventsSender.Instance.GetEventsForBlock(block);
                 if (events != null)

@@ -30,9 +30,10 @@ namespace Braroria {
 
                     lastChunk = chunk;
                     lastIndex = currentBlockIndex;
-                } else {
-                    // No handler means the player has left any water, so swimming and the overlay
-                    // are turned off here.
+                }
+                if (events == null || blockInfo.GetBlock().eventType != BlockEventType.Water) {
+                    // Outside water (or with no handler) the player has left any water, so
+                    // swimming and the overlay are turned off here.
                     Player.Instance.motor.SetIsSwimming(false);
                     Screens.UIManager.Instance.waterOverlay.TriggerFadeOutIfActive();
                     lastIndex = currentBlockIndex;

@@ -34,9 +34,18 @@ namespace Braroria
 			blockInfo.SetDirection(Direction.Bottom);
 		}
 
+		/// <summary>
+		/// Only the selection: the base hold-repeat of Build would toggle the door again.
+		/// </summary>
+		public override void OnLook(BlockInfo blockInfo)
+		{
+			UpdateSelectedBlockVisuals(blockInfo);
+		}
+
 		public override void OnMouseDown(int mouseButton, BlockInfo blockInfo)
 		{
-			// This path does not check clickingDisabled.
+			if (clickingDisabled) return;
+
 			if(mouseButton == 1) // right click
 			{
 				Direction direciton = blockInfo.GetDirection();

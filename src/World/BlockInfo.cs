@@ -62,6 +62,8 @@ namespace Braroria
         {
             chunk.SetBlock(index.X, index.Y, index.Z, type, checkNeighbours, updateNeighbours);
             chunk.needsSaved = true;
+            // Meshed in the next update, so handlers that change blocks after a rebuild show.
+            ChunkManager.Instance.AddToUpdateQueue(chunk, false);
         }
 
         public Direction GetDirection()
