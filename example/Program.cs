@@ -85,7 +85,7 @@ namespace Example
                     Look(new Vector3(F(1), F(2), F(3)));
                     break;
                 case "select":
-                    HUDScreen.Instance.selectedIndex = int.Parse(words[1]);
+                    HUDScreen.Instance.Select(int.Parse(words[1]));
                     Engine.Frame();
                     break;
                 case "click":

@@ -196,6 +196,8 @@ namespace Example
             door.transparency = Transparency.Transparent;
             Block top = blocks[(int)BlockType.CheckNeighbour];
             top.transparency = Transparency.Transparent;
+            // A decoration, so breaking the door below takes its upper half with it.
+            top.isDecoration = true;
             Drops(top);
             Block ladder = Set(blocks, BlockType.Ladder, 1, new Color(0.6f, 0.4f, 0.2f), SoundEffectType.Wood);
             ladder.eventType = BlockEventType.Ladder;

@@ -56,6 +56,8 @@ namespace Tests
             Assert.Contains("Door facing Right state 1 offset (0.4, 0.0, 0.0, 1.0)", Game.Run("block 8 25 10"));
             Game.Run("look 8.4 25.2 10", "wait 0.5", "press Build");
             Assert.Contains("Door facing Back state 0", Game.Run("block 8 25 10"));
+            Game.Run("hold Destroy 1");
+            Assert.Contains("Air", Game.Run("block 8 26 10"));
         }
 
         [Fact]

@@ -12,27 +12,36 @@ namespace Braroria.Screens
 		public static HUDScreen Instance;
 
 		/// <summary>
-		/// Index into ItemDatabase.inventory of the held item.
+		/// Index into ItemDatabase.inventory of the item held at start.
 		/// </summary>
 		public int selectedIndex;
+
+		private ItemData held;
 
 		private void Start()
 		{
 			Instance = this;
+			Select(selectedIndex);
 		}
 
 		/// <summary>
-		/// The held item, or null when the index is out of range or the stack is gone.
+		/// Holds inventory item index; the same stack stays held when others come and go.
+		/// </summary>
+		public void Select(int index)
+		{
+			selectedIndex = index;
+			var inventory = ItemDatabase.Instance.inventory;
+			held = index >= 0 && index < inventory.Count ? inventory[index] : null;
+		}
+
+		/// <summary>
+		/// The held item, or null when nothing is held or the stack is gone.
 		/// </summary>
 		public ItemData GetCurrentItem()
 		{
-			var inventory = ItemDatabase.Instance.inventory;
-			if (selectedIndex < 0 || selectedIndex >= inventory.Count)
+			if (held == null || held.count <= 0 || held.type == ItemType.None || held.type == ItemType.Null || !ItemDatabase.Instance.inventory.Contains(held))
 				return null;
-			ItemData item = inventory[selectedIndex];
-			if (item == null || item.count <= 0 || item.type == ItemType.None || item.type == ItemType.Null)
-				return null;
-			return item;
+			return held;
 		}
 
 		/// <summary>
