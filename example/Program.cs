@@ -35,7 +35,7 @@ namespace Example
             Engine.Quit();
         }
 
-        static string lastStatus = "";
+        static Dictionary<string, string> lastFields = new Dictionary<string, string>();
 
         /// <summary>
         /// Carries out one command line and returns the status line (or what `block` shows).
@@ -208,22 +208,9 @@ namespace Example
             fields["time"] = Time.time.ToString("0.0", CultureInfo.InvariantCulture);
 
             string status = string.Join(" | ", fields.Select(f => f.Key + ": " + f.Value));
-            Dictionary<string, string> last = Parse(lastStatus);
-            List<string> changed = fields.Keys.Where(k => k != "time" && last.ContainsKey(k) && last[k] != fields[k]).ToList();
-            lastStatus = status;
+            List<string> changed = fields.Keys.Where(k => k != "time" && lastFields.ContainsKey(k) && lastFields[k] != fields[k]).ToList();
+            lastFields = fields;
             return status + (changed.Count > 0 ? " | changed: " + string.Join(", ", changed) : "");
-        }
-
-        static Dictionary<string, string> Parse(string status)
-        {
-            Dictionary<string, string> fields = new Dictionary<string, string>();
-            foreach (string part in status.Split(" | "))
-            {
-                int colon = part.IndexOf(": ");
-                if (colon > 0)
-                    fields[part.Substring(0, colon)] = part.Substring(colon + 2);
-            }
-            return fields;
         }
 
         static float DeltaAngle(float from, float to)

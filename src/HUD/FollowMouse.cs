@@ -23,13 +23,7 @@ namespace HUD
 		/// </summary>
 		public void StopFollowing(bool returnToSlot)
 		{
-			if (following == null)
-			{
-				following = null;
-				return;
-			}
-
-			if (returnToSlot)
+			if (following != null && returnToSlot)
 			{
 				var slots = InventoryScreen.Instance.currentItemSlots;
 				if (following.gridIndex >= 0 && following.gridIndex < slots.Count)

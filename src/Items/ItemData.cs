@@ -38,6 +38,22 @@ namespace Objects
 		}
 
 		/// <summary>
+		/// Takes amount from the stack, through its icon when it has one; an emptied stack leaves
+		/// the inventory.
+		/// </summary>
+		public void Use(int amount)
+		{
+			if (visuals != null)
+			{
+				visuals.UpdateCount(-amount);
+				return;
+			}
+			count -= amount;
+			if (count <= 0)
+				ItemDatabase.Instance.inventory.Remove(this);
+		}
+
+		/// <summary>
 		/// A copy with no grid places and no visuals.
 		/// </summary>
 		public ItemData Clone()

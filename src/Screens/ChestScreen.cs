@@ -55,15 +55,7 @@ namespace Braroria.Screens
 					continue;
 
 				slots[i] = item.Clone();
-				if (item.visuals != null)
-				{
-					item.visuals.UpdateCount(-item.count);
-				}
-				else
-				{
-					item.count = 0;
-					inventory.Remove(item);
-				}
+				item.Use(item.count);
 				return i;
 			}
 			return -1;

@@ -66,21 +66,7 @@ namespace Braroria.Screens
 				return;
 
 			if (Block.PlaceBlock(blockInfo, item.blockType))
-				UseOne(item);
-		}
-
-		private void UseOne(ItemData item)
-		{
-			if (item.visuals != null)
-			{
-				item.visuals.UpdateCount(-1);
-			}
-			else
-			{
-				item.count--;
-				if (item.count <= 0)
-					ItemDatabase.Instance.inventory.Remove(item);
-			}
+				item.Use(1);
 		}
 	}
 }

@@ -36,10 +36,11 @@ namespace Braroria
         {
             if (chunk == null || chunk.Contains(index.X, index.Y, index.Z))
                 return;
-            Chunk other = ChunkManager.Instance.GetChunkAtWorld(worldIndex);
+            int x = index.X, y = index.Y, z = index.Z;
+            Chunk other = chunk.Neighbour(ref x, ref y, ref z);
             if (other == null)
                 return;
-            index = new Index(chunk.indexX + index.X - other.indexX, chunk.indexY + index.Y - other.indexY, chunk.indexZ + index.Z - other.indexZ);
+            index = new Index(x, y, z);
             chunk = other;
         }
 

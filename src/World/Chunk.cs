@@ -60,19 +60,30 @@ namespace Braroria
             return x >= 0 && z >= 0 && y >= 0 && x < width && z < width && y < ChunkManager.Instance.chunkHeight;
         }
 
-        Chunk Neighbour(int x, int y, int z)
+        /// <summary>
+        /// The chunk holding a position given in this chunk's coordinates, which are moved into
+        /// that chunk's; null when it is not loaded.
+        /// </summary>
+        public Chunk Neighbour(ref int x, ref int y, ref int z)
         {
-            return ChunkManager.Instance.GetChunkAtWorld(new Index(indexX + x, indexY + y, indexZ + z));
+            Chunk other = ChunkManager.Instance.GetChunkAtWorld(new Index(indexX + x, indexY + y, indexZ + z));
+            if (other != null)
+            {
+                x += indexX - other.indexX;
+                y += indexY - other.indexY;
+                z += indexZ - other.indexZ;
+            }
+            return other;
         }
 
         public BlockType GetBlockType(int x, int y, int z)
         {
             if (Contains(x, y, z))
                 return blocks[ConvertBlockIndex(x, y, z)];
-            Chunk other = Neighbour(x, y, z);
+            Chunk other = Neighbour(ref x, ref y, ref z);
             if (other == null)
                 return BlockType.Air;
-            return other.GetBlockType(indexX + x - other.indexX, indexY + y - other.indexY, indexZ + z - other.indexZ);
+            return other.GetBlockType(x, y, z);
         }
 
         public BlockType GetBlockType(Index index)
@@ -117,10 +128,10 @@ namespace Braroria
             {
                 if (!checkNeighbours)
                     return;
-                Chunk other = Neighbour(x, y, z);
+                Chunk other = Neighbour(ref x, ref y, ref z);
                 if (other == null)
                     return;
-                other.SetBlock(indexX + x - other.indexX, indexY + y - other.indexY, indexZ + z - other.indexZ, type, false, false, replaceExisting, keepBlockData);
+                other.SetBlock(x, y, z, type, false, false, replaceExisting, keepBlockData);
                 other.SetRebuildFlags();
                 ChunkManager.Instance.AddToUpdateQueue(other, false);
                 return;
@@ -151,7 +162,7 @@ namespace Braroria
 
         void QueueNeighbour(int x, int y, int z)
         {
-            Chunk other = Neighbour(x, y, z);
+            Chunk other = Neighbour(ref x, ref y, ref z);
             if (other != null)
             {
                 other.SetRebuildFlags();
@@ -179,8 +190,8 @@ namespace Braroria
         {
             if (Contains(x, y, z))
                 return blockDirections[ConvertBlockIndex(x, y, z)];
-            Chunk other = Neighbour(x, y, z);
-            return other == null ? Direction.Top : other.GetBlockDirection(indexX + x - other.indexX, indexY + y - other.indexY, indexZ + z - other.indexZ);
+            Chunk other = Neighbour(ref x, ref y, ref z);
+            return other == null ? Direction.Top : other.GetBlockDirection(x, y, z);
         }
 
         public void SetBlockDirection(int x, int y, int z, Direction direction)
@@ -190,9 +201,9 @@ namespace Braroria
                 blockDirections[ConvertBlockIndex(x, y, z)] = direction;
                 return;
             }
-            Chunk other = Neighbour(x, y, z);
+            Chunk other = Neighbour(ref x, ref y, ref z);
             if (other != null)
-                other.SetBlockDirection(indexX + x - other.indexX, indexY + y - other.indexY, indexZ + z - other.indexZ, direction);
+                other.SetBlockDirection(x, y, z, direction);
         }
 
         public void SetBlockDirectionSimple(int x, int y, int z, Direction direction)
@@ -255,8 +266,9 @@ namespace Braroria
             int width = ChunkManager.Instance.chunkWidth;
             if (x < 0 || z < 0 || x >= width || z >= width)
             {
-                Chunk other = Neighbour(x, 0, z);
-                return other == null ? Color.black : other.GetTopBlockColor(indexX + x - other.indexX, indexZ + z - other.indexZ);
+                int y = 0;
+                Chunk other = Neighbour(ref x, ref y, ref z);
+                return other == null ? Color.black : other.GetTopBlockColor(x, z);
             }
             for (int y = ChunkManager.Instance.chunkHeight - 1; y >= 0; y--)
             {
