@@ -263,6 +263,8 @@ namespace Braroria {
 
         public static void ChangeBlock(BlockInfo blockInfo, BlockType data, bool replaceExisting) {
             blockInfo.chunk.SetBlock(blockInfo.index, data, true, true, replaceExisting);
+            blockInfo.chunk.needsSaved = true;
+            ChunkManager.Instance.AddToUpdateQueue(blockInfo.chunk, false);
             var events = CameraEventsSender.Instance.GetEventsForBlock(blockInfo.GetBlock());
             if (events != null)
                 events.OnBlockChange(blockInfo);

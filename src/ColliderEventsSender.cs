@@ -38,6 +38,8 @@ namespace Braroria {
                     Screens.UIManager.Instance.waterOverlay.TriggerFadeOutIfActive();
                     lastIndex = currentBlockIndex;
                 }
+                if (events == null || blockInfo.GetBlock().eventType != BlockEventType.Ladder)
+                    Player.Instance.motor.SetIsClimbing(false);
             }
 
         }

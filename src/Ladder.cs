@@ -5,7 +5,7 @@ namespace Braroria
 	public class Ladder : BlockEvents
 	{
 		/// <summary>
-		/// Entering a ladder block turns climbing on. Nothing here turns it off.
+		/// Entering a ladder block turns climbing on; ColliderEventsSender turns it off in any other block.
 		/// </summary>
 		public override void OnBlockEnter(GameObject enteringObject, BlockInfo blockInfo)
 		{

@@ -92,11 +92,14 @@ namespace Tests
         }
 
         [Fact]
-        public void EnteringALadderStartsClimbing()
+        public void EnteringALadderStartsClimbingAndLeavingItStops()
         {
             BlockTests.Start();
             Game.Run(PlaceAt10(5));
             Assert.Contains("Ladder", Game.Run("block 8 25 10"));
+            Assert.Contains("climbing: yes", Game.Run("move 8 25 10"));
+            Assert.Contains("climbing: yes", Game.Run("frames 2"));
+            Assert.Contains("climbing: no", Game.Run("move 8 25 8"));
             Assert.Contains("climbing: yes", Game.Run("move 8 25 10"));
         }
 

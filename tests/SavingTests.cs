@@ -36,6 +36,17 @@ namespace Tests
         }
 
         [Fact]
+        public void SeaWaterABucketTookIsNoLongerAimedAtAndStaysTakenInTheNextRun()
+        {
+            string folder = Game.Start();
+            Game.Run("move 24 25 16", "look 24 23.4 18");
+            Assert.DoesNotContain("looking at: Air 24 23 18", Game.Run("press Destroy"));
+            Game.Run("quit");
+            Game.Start(folder);
+            Assert.Contains("Air", Game.Run("block 24 23 18"));
+        }
+
+        [Fact]
         public void ASavedChunkDecodesWholeAndChunksWithNothingSavedAreGenerated()
         {
             string folder = Game.Start();
