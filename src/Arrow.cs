@@ -34,6 +34,8 @@ namespace Braroria
 			rigidBody.useGravity = rigidBody.detectCollisions = true;
 			rigidBody.isKinematic = false;
 
+			// A pooled arrow that hit something before is no longer carried by it.
+			transform.parent = null;
 			gameObject.SetActive(true);
 			collider.isTrigger = false;
 			// The collider starts off and turns on after FriendlyFire seconds, so the arrow does

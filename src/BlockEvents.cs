@@ -41,7 +41,7 @@ namespace Braroria {
             }
             if (CnInputManager.GetButtonDown("Build")) {
                 OnMouseDown(1, blockInfo);
-                lastTimeTriggeredClick = Time.realtimeSinceStartup;
+                lastTimePlaced = Time.realtimeSinceStartup;
             }
             if (CnInputManager.GetButtonUp("Build")) {
                 OnMouseUp(1, blockInfo);

@@ -367,16 +367,14 @@ namespace Braroria
                 if (generator.minSpawnHeight < WorldSettings.Instance.totalWorldHeight - 1)
                     generator.maxSpawnHeight += 1;
                 else
-                    generator.minSpawnHeight += 1;
+                    generator.minSpawnHeight -= 1;
             }
 
             int currentHeight;
             for (int i = 0; i < generator.amountToGenerate; i++)
             {
                 currentHeight = GameData.threadedRandom.Next(generator.maxSpawnHeight - generator.minSpawnHeight) + generator.minSpawnHeight;
-                // The bounds are strict, so an ore roll landing exactly at chunk.indexY is
-                // skipped.
-                if (currentHeight < chunk.indexY + ChunkManager.Instance.chunkHeight && currentHeight > chunk.indexY)
+                if (currentHeight < chunk.indexY + ChunkManager.Instance.chunkHeight && currentHeight >= chunk.indexY)
                     generator.Generate(chunk, GameData.threadedRandom.Next(ChunkManager.Instance.chunkWidth), currentHeight - chunk.indexY, GameData.threadedRandom.Next(ChunkManager.Instance.chunkWidth));
             }
         }

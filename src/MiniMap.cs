@@ -107,7 +107,9 @@ namespace Braroria
 						texture.SetPixels(blockData);
 						texture.Apply();
 
-						// A new sprite is created on every refresh.
+						// A new sprite is created on every refresh, and the last one is destroyed.
+						if (mapImage.sprite != null)
+							Destroy(mapImage.sprite);
 						mapImage.sprite = Sprite.Create(texture, new Rect(0, 0, width, width), new Vector2(0, 0));
 					}
 				}

@@ -44,6 +44,9 @@ namespace Braroria
             int floorLength = 0;
 
             ReadStructureData(structure, ref blockData, ref floorLength);
+            // A missing file leaves the structure's data null, which PlaceStructure reports.
+            if (blockData.Count == 0)
+                return;
 
             structureBlockData[structureIndex] = blockData.ToArray();
             // Copies from the start of the direction section, which is 5 plus the block int count.

@@ -10,7 +10,11 @@ namespace Braroria
         /// </summary>
         void Start()
         {
-            Destroy(gameObject);
+            // Edit mode allows only DestroyImmediate.
+            if (Application.isPlaying)
+                Destroy(gameObject);
+            else
+                DestroyImmediate(gameObject);
         }
     }
 }

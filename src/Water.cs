@@ -69,8 +69,9 @@ namespace Braroria {
         bool CheckForWaterGaps(BlockInfo blockInfo, Direction direction) {
             if (blockInfo.chunk.GetBlockType(blockInfo.index.GetAdjacentIndex(direction)) == BlockType.Water) {
                 blockInfo.chunk.SetBlock(blockInfo.index.GetAdjacentIndex(direction), BlockType.PlayerPlacedWater, true);
-                WaterManager.Instance.SetWaterHeight(blockInfo, blockInfo.index.Y + 1, false);
-                CheckIfCanExpand(blockInfo);
+                BlockInfo neighbour = new BlockInfo(blockInfo.index.GetAdjacentIndex(direction), blockInfo.chunk, true);
+                WaterManager.Instance.SetWaterHeight(neighbour, neighbour.index.Y + 1, false);
+                CheckIfCanExpand(neighbour);
                 return true;
             }
 

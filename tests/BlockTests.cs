@@ -34,8 +34,8 @@ namespace Tests
             Assert.Contains("looking at: Grass 8 24 9", Game.Run("look 8 24.4 9"));
             Game.Run("select 4", "look 7 24.5 10", "press Build");
             Assert.Contains("looking at: Door 7 25 10", Game.Run("look 7 26 10"));
-            Assert.Contains("looking at: none", Game.Run("move 23 24 17", "select 9", "look 25 23.4 17"));
-            Assert.Contains("looking at: Water 25 23 17", Game.Run("select 0"));
+            Assert.Contains("looking at: none", Game.Run("move -24 24 20", "select 9", "look -26 23.4 20"));
+            Assert.Contains("looking at: Water -26 23 20", Game.Run("select 0"));
         }
 
         [Fact]
@@ -55,12 +55,12 @@ namespace Tests
         public void BreakingBesideWaterFloodsTheHoleAndAboveWaterLeavesAir()
         {
             Start();
-            Game.Run("move 21 25 17", "select 9", "look 23 23.4 17", "hold Destroy 1");
-            Assert.Contains("PlayerPlacedWater facing Top state 0 water height 24", Game.Run("block 23 23 17"));
-            Block.PlaceBlock(At(24, 24, 17), BlockType.Stone);
-            Game.Run("look 24 24.3 17", "hold Destroy 1.2");
-            Assert.Contains("Air", Game.Run("block 24 24 17"));
-            Assert.Contains("looking at: Water 24 23 17", Game.Run("select 0", "look 24 23.4 17"));
+            Game.Run("move -22 24 20", "select 9", "look -24 23.4 20", "hold Destroy 1");
+            Assert.Contains("PlayerPlacedWater facing Top state 0 water height 24", Game.Run("block -24 23 20"));
+            Block.PlaceBlock(At(-25, 24, 20), BlockType.Stone);
+            Game.Run("look -25 24.3 20", "hold Destroy 1.2");
+            Assert.Contains("Air", Game.Run("block -25 24 20"));
+            Assert.Contains("looking at: Water -25 23 20", Game.Run("select 0", "look -25 23.4 20"));
         }
 
         [Fact]

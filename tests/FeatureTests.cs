@@ -20,29 +20,29 @@ namespace Tests
         public void ABucketTakesSeaWaterAndItsWaterSpreadsLowerEachStepAndFallsIntoAHole()
         {
             BlockTests.Start();
-            Game.Run("move 23 24 17", "look 25 23.4 17");
+            Game.Run("move -24 24 20", "look -26 23.4 20");
             Assert.Contains("held: BucketOfWater", Game.Run("press Destroy"));
-            Assert.Contains("Air", Game.Run("block 25 23 17"));
-            Game.Run("move 8 25 8", "select 9", "look 10 24.4 11", "hold Destroy 0.4", "select 0", "look 8 24.5 11");
+            Assert.Contains("Air", Game.Run("block -26 23 20"));
+            Game.Run("move 8 25 8", "select 9", "look 10 24.4 7", "hold Destroy 0.4", "select 0", "look 8 24.5 7");
             Assert.Contains("held: Bucket x1", Game.Run("press Build"));
-            Assert.Contains("water height 26", Game.Run("block 8 25 11"));
-            Assert.Contains("Air", Game.Run("block 9 25 11"));
+            Assert.Contains("water height 26", Game.Run("block 8 25 7"));
+            Assert.Contains("Air", Game.Run("block 9 25 7"));
             Game.Run("wait 0.5");
-            Assert.Contains("water height 25.667", Game.Run("block 9 25 12"));
+            Assert.Contains("water height 25.667", Game.Run("block 9 25 8"));
             Game.Run("wait 0.5");
-            Assert.Contains("water height 24.333", Game.Run("block 10 24 11"));
+            Assert.Contains("water height 24.333", Game.Run("block 10 24 7"));
         }
 
         [Fact]
         public void SpreadingWaterEndsAtTheMinimumHeightWithoutRaisingColumnsItReached()
         {
             BlockTests.Start();
-            Block.PlaceBlock(BlockTests.At(8, 25, 11), BlockType.PlayerPlacedWater);
+            Block.PlaceBlock(BlockTests.At(8, 25, 7), BlockType.PlayerPlacedWater);
             Game.Run("wait 1.7");
-            Assert.Contains("water height 25.333", Game.Run("block 10 25 11"));
-            Assert.Contains("water height 25.001", Game.Run("block 11 25 11"));
+            Assert.Contains("water height 25.333", Game.Run("block 10 25 7"));
+            Assert.Contains("water height 25.001", Game.Run("block 11 25 7"));
             Game.Run("wait 1");
-            Assert.Contains("Air", Game.Run("block 12 25 11"));
+            Assert.Contains("Air", Game.Run("block 12 25 7"));
         }
 
         [Fact]
@@ -107,8 +107,8 @@ namespace Tests
         public void WaterWithWaterAboveStartsSwimmingAndLeavingStopsIt()
         {
             BlockTests.Start();
-            Assert.Contains("swimming: no | climbing: no | water overlay: off", Game.Run("move 28 23 20"));
-            Assert.Contains("swimming: yes | climbing: no | water overlay: on", Game.Run("move 28 20 20"));
+            Assert.Contains("swimming: no | climbing: no | water overlay: off", Game.Run("move -28 23 17"));
+            Assert.Contains("swimming: yes | climbing: no | water overlay: on", Game.Run("move -28 20 17"));
             Assert.Contains("swimming: no | climbing: no | water overlay: off", Game.Run("move 8 25 8"));
         }
 

@@ -31,6 +31,8 @@ namespace Tests
             Assert.True(arrow.gameObject.activeSelf);
             Game.Run("wait 4.1");
             Assert.False(arrow.gameObject.activeSelf);
+            arrow.SetArrow(new GameObject("Bow").transform, 0);
+            Assert.Null(arrow.transform.parent);
         }
 
         [Fact]

@@ -26,24 +26,24 @@ namespace Tests
         public void WaterHeightsABucketSetAreBackInTheNextRun()
         {
             string folder = Game.Start();
-            Game.Run("move 26 25 16", "select 0", "look 28 23.5 18", "press Destroy", "look 28 24.5 16", "press Build", "wait 3");
-            string placed = Game.Run("block 28 25 16"), spread = Game.Run("block 29 25 16");
+            Game.Run("move -24 25 21", "select 0", "look -26 23.5 21", "press Destroy", "look -22 24.5 21", "press Build", "wait 3");
+            string placed = Game.Run("block -22 25 21"), spread = Game.Run("block -21 25 21");
             Assert.Contains("water height 26", placed);
             Game.Run("quit");
             Game.Start(folder);
-            Assert.Equal(placed, Game.Run("block 28 25 16"));
-            Assert.Equal(spread, Game.Run("block 29 25 16"));
+            Assert.Equal(placed, Game.Run("block -22 25 21"));
+            Assert.Equal(spread, Game.Run("block -21 25 21"));
         }
 
         [Fact]
         public void SeaWaterABucketTookIsNoLongerAimedAtAndStaysTakenInTheNextRun()
         {
             string folder = Game.Start();
-            Game.Run("move 24 25 16", "look 24 23.4 18");
-            Assert.DoesNotContain("looking at: Air 24 23 18", Game.Run("press Destroy"));
+            Game.Run("move -25 25 21", "look -27 23.4 21");
+            Assert.DoesNotContain("looking at: Air -27 23 21", Game.Run("press Destroy"));
             Game.Run("quit");
             Game.Start(folder);
-            Assert.Contains("Air", Game.Run("block 24 23 18"));
+            Assert.Contains("Air", Game.Run("block -27 23 21"));
         }
 
         [Fact]

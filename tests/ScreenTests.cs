@@ -88,6 +88,21 @@ namespace Tests
         }
 
         [Fact]
+        public void EscapeAlsoSavesTheOpenChestAndLetsTheFurnaceGo()
+        {
+            Game.Start();
+            OpenChestAt8_25_10();
+            ChestScreen.Instance.StoreItem(8);
+            Assert.Contains("screen: None", Game.Run("key Escape"));
+            Assert.Equal(BlockType.Sand, ChestManager.Instance.GetContents(new Index(8, 25, 10)).contents[0].blockType);
+
+            Game.Run("select 3", "look 9 24.5 10", "wait 0.3", "press Build", "look 9 25 10");
+            Assert.Contains("screen: Smelting", Game.Run("press Build"));
+            Assert.Contains("screen: None", Game.Run("key Escape"));
+            Assert.Null(FurnaceManager.Instance.currentFurnace);
+        }
+
+        [Fact]
         public void QSavesTheOpenChestAndTabsAreReusedWhenAGroupHasGone()
         {
             Game.Start();
@@ -162,6 +177,10 @@ namespace Tests
             Assert.Same(dirt.visuals, InventoryScreen.Instance.currentItemSlots[1].attachedChild);
             Assert.Equal("2", dirt.visuals.countLabel.text);
             Assert.Same(stone.visuals, InventoryScreen.Instance.currentItemSlots[15].attachedChild);
+
+            Game.Run("click Item_Row_3 ClickedTab");
+            stone.gridIndex[(int)ItemGroups.BasicBlocks] = 40;
+            Assert.Contains("3 tabs, 81 slots", Game.Run("click Item_Row_1 ClickedTab", "click Item_Row_3 ClickedTab"));
         }
 
         static InventoryUIItem Crafted(ItemType type, BlockType block, int count)

@@ -40,12 +40,47 @@ namespace Tests
         }
 
         [Fact]
+        public void LayersReadTheirOwnCellsAndAPreviewFromAnOffsetBuildsTheSameMap()
+        {
+            Game.Start();
+            BiomeManager manager = BiomeManager.Instance;
+            GenerationLayer parent = manager.generatedLayers[1];
+            int[] around = (int[])parent.GetData(-1, -1, 34, 34).Clone();
+            foreach (bool simple in new[] { true, false })
+            {
+                int[] islands = new AddIslandGenerationLayer(3, parent, simple).GetData(0, 0, 32, 32);
+                for (int i = 0; i < 32 * 32; i++)
+                {
+                    int centre = (i / 32 + 1) * 34 + i % 32 + 1;
+                    if (new[] { centre, centre - 35, centre - 33, centre + 33, centre + 35 }.All(c => around[c] != 0))
+                        Assert.Equal(around[centre], islands[i]);
+                }
+            }
+            Assert.All(new RiverGeneration(5, parent, 2).GetData(0, 0, 8, 8), value => Assert.Contains(value, new[] { -1, 7 }));
+            // A slot whose biome is gone reads as unset, and its columns fall back on biome 0.
+            UnityEngine.Object.Destroy(manager.biomes[1]);
+            Biome[] biomes = null;
+            int[] rainfall = null;
+            manager.biomeMap.GetBiomesForGeneration(ref biomes, ref rainfall, 8, 8, 1, 1);
+            Assert.Same(manager.biomes[0], biomes[0]);
+
+            manager.generationTypes.AddRange(new[] { BiomeManager.LayerType.IslandGeneration, BiomeManager.LayerType.FuzzyZoom });
+            manager.generationSeeds.AddRange(new[] { 14, 15 });
+            manager.parentLayer.AddRange(new[] { 0, 13 });
+            manager.otherParameters.AddRange(new[] { 2, 0 });
+            manager.GenerateBiomes(0, 15);
+            int[] full = (int[])manager.biomeMap.generatedBiomes.GetData(0, 0, 8, 8).Clone();
+            manager.GenerateBiomes(13, 15);
+            Assert.Equal(full, manager.biomeMap.generatedBiomes.GetData(0, 0, 8, 8));
+        }
+
+        [Fact]
         public void TerrainIsFilledFromTheBiomesAndTheSameSeedGivesTheSameWorld()
         {
             Game.Start();
             string[] land = { "8 0 8", "8 20 8", "8 23 8", "8 24 8", "8 25 8" };
             Assert.Equal(new[] { "Bedrock", "Stone", "Dirt", "Grass", "Air" }, land.Select(Type));
-            string[] ocean = { "30 10 20", "30 11 20", "30 23 20", "30 24 20" };
+            string[] ocean = { "-28 10 17", "-28 11 17", "-28 23 17", "-28 24 17" };
             Assert.Equal(new[] { "Grass", "Water", "Water", "Air" }, ocean.Select(Type));
             BlockType[] first = View().SelectMany(c => c.blocks).ToArray();
             Game.Start();
@@ -70,6 +105,10 @@ namespace Tests
             Assert.True(Count(BlockType.OakLog, BlockType.PineLog) > 0);
             Assert.True(Count(BlockType.CoalOre, BlockType.IronOre) > 0);
             Assert.Contains(View().SelectMany(c => c.herds), h => h.members.Count > 1 && h.transform.parent.GetComponent<Chunk>().herds.Contains(h));
+            Braroria.Generators.OreGenerator coal = Decorator.Instance.oreGenerators[0];
+            coal.minSpawnHeight = coal.maxSpawnHeight = WorldSettings.Instance.totalWorldHeight - 1;
+            Decorator.Instance.Decorate(ChunkManager.Instance.GetChunk(null, 0, 0, 0));
+            Assert.Equal((62, 63), (coal.minSpawnHeight, coal.maxSpawnHeight));
         }
 
         [Fact]
@@ -103,6 +142,7 @@ namespace Tests
             Assert.Equal((3, 2, 45), (Biome.ExtractID(raw), Biome.ExtractTemperature(raw), Biome.ExtractRainfall(raw)));
             Assert.True(Biome.IsBiomeOceanic(Biome.CreateRawData(0, 39, 999)));
             Assert.False(Biome.IsBiomeOceanic(Biome.CreateRawData(1, 0, 0)));
+            Assert.Equal(new[] { Biome.TemperatureCategory.Cold, Biome.TemperatureCategory.Medium, Biome.TemperatureCategory.Warm }, new[] { 0, 1, 2 }.Select(Biome.GetTemperatureCategory));
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace Braroria.Biomes
             int parentWidth = areaWidth + 2;
             int parentHeight = areaHeight + 2;
 
-            int[] parentData = parent.GetData(areaX, areaZ, parentWidth, parentHeight);
+            int[] parentData = parent.GetData(areaX - 1, areaZ - 1, parentWidth, parentHeight);
             int[] returnArray = IntCache.GetCachedArray(areaWidth * areaHeight);
 
             for (int i1 = 0; i1 < areaHeight; i1++)
@@ -47,7 +47,7 @@ namespace Braroria.Biomes
                     int cornerBiomeBZPlus2 = parentData[j1 + (i1 + 2) * parentWidth];
                     int cornerBiomeXPlus2BZPlus2 = parentData[j1 + 2 + (i1 + 2) * parentWidth];
                     int chunkBiome = parentData[j1 + 1 + (i1 + 1) * parentWidth];
-                    SetChunkSeed(j1 + areaX + GenerationLayer.offsetX, i1 + areaZ + GenerationLayer.offsetZ);
+                    SetChunkSeed(j1 + areaX, i1 + areaZ);
 
                     // Land stays land, except land on a coast turns to ocean 1 time in 5. Ocean
                     // surrounded only by ocean stays ocean.
@@ -104,7 +104,7 @@ namespace Braroria.Biomes
         {
             int parentWidth = areaWidth + 2;
             int parentHeight = areaHeight + 2;
-            int[] parentData = parent.GetData(areaX, areaZ, parentWidth, parentHeight);
+            int[] parentData = parent.GetData(areaX - 1, areaZ - 1, parentWidth, parentHeight);
             int[] returnArray = IntCache.GetCachedArray(areaWidth * areaHeight);
 
             for (int i1 = 0; i1 < areaHeight; i1++)
@@ -116,7 +116,7 @@ namespace Braroria.Biomes
                     int cornerBiomeBZPlus2 = parentData[j1 + (i1 + 2) * parentWidth];
                     int cornerBiomeXPlus2BZPlus2 = parentData[j1 + 2 + (i1 + 2) * parentWidth];
                     int chunkData = parentData[j1 + 1 + (i1 + 1) * parentWidth];
-                    SetChunkSeed(j1 + areaX + GenerationLayer.offsetX, i1 + areaZ + GenerationLayer.offsetZ);
+                    SetChunkSeed(j1 + areaX, i1 + areaZ);
 
                     if (!Biome.IsBiomeOceanic(chunkData) || Biome.IsBiomeOceanic(cornerData) && Biome.IsBiomeOceanic(cornerDataXPlus2) && Biome.IsBiomeOceanic(cornerBiomeBZPlus2) && Biome.IsBiomeOceanic(cornerBiomeXPlus2BZPlus2))
                     {

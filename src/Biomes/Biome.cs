@@ -198,14 +198,13 @@ namespace Braroria.Biomes
         /// </summary>
         public static TemperatureCategory GetTemperatureCategory(int temperature)
         {
-            // The temperature is an int compared against 0.2, so only values of 0 or below count
-            // as cold. 1 or above is warm, which leaves no int that lands in Medium.
+            // On the 0 to 2 scale, 0 is cold, 1 is medium and 2 is warm.
             if (temperature < 0.2)
             {
                 return TemperatureCategory.Cold;
             }
 
-            if (temperature < 1)
+            if (temperature < 2)
             {
                 return TemperatureCategory.Medium;
             }
@@ -317,11 +316,10 @@ namespace Braroria.Biomes
             int currentIndex = Mathf.FloorToInt((float)currentHeight);
             for (int i = 0; i < neighbourHeights.Count; i++)
             {
-                // This picks the lowest neighbour that differs by more than one block. Note that
-                // diff holds a height, not a difference.
-                if (Mathf.Abs(neighbourHeights[i] - currentIndex) > 1 && neighbourHeights[i] < diff)
+                // This picks the closest neighbour that differs by more than one block.
+                if (Mathf.Abs(neighbourHeights[i] - currentIndex) > 1 && Mathf.Abs(neighbourHeights[i] - currentIndex) < diff)
                 {
-                    diff = neighbourHeights[i];
+                    diff = Mathf.Abs(neighbourHeights[i] - currentIndex);
                     blockToUse = i;
                 }
             }

@@ -78,8 +78,10 @@ namespace Braroria.Biomes
                 return;
             }
             generatedLayers.Clear();
-            // The offset only skips building layers. parentLayer indices still refer to the
-            // positions in generatedLayers.
+            // The offset only skips building layers. Their slots stay empty, so parentLayer
+            // indices still refer to the positions in generatedLayers.
+            for (int i = 0; i < offset; i++)
+                generatedLayers.Add(null);
             for (int i = offset; i < generationTypes.Count && i < previewCount; i++)
             {
                 switch (generationTypes[i])

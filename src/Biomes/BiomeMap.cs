@@ -33,9 +33,7 @@ namespace Braroria.Biomes
 
             for (int i = 0; i < width * height; i++)
             {
-                // Falls back to whatever the first slot holds, which may be null on a fresh array
-                // or left over from an earlier call.
-                biomes[i] = GetBiomeFromBiomeList(newBiomes[i], biomes[0]);
+                biomes[i] = GetBiomeFromBiomeList(newBiomes[i], BiomeManager.Instance.biomes[0]);
                 //Because we are going to iterate over all this data anyway, we might as well assign heights here 
                 heights[i] = biomes[i].rainfall;
             }

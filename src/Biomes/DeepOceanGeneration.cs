@@ -51,10 +51,10 @@ namespace Braroria.Biomes {
  						int minRain = BiomeManager.Instance.biomes[0].minRainFall;
  						int diff = maxRain - minRain;
 						
-						// Rainfall is 0.9 × diff plus up to diff / 10 − 1. For example, min 0 and
-						// max 100 give 90–99. The span must be at least 10, or NextInt gets 0 and
+						// Rainfall is min plus 0.9 × diff plus up to diff / 10 − 1. For example, min 0
+						// and max 100 give 90–99. The span must be at least 10, or NextInt gets 0 and
 						// divides by zero.
-						output[x + y * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(value), (int) ((diff * 0.9F) + NextInt(diff / 10)));
+						output[x + y * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(value), minRain + (int) ((diff * 0.9F) + NextInt(diff / 10)));
 					} else {
 						output[x + y * areaWidth] = value;
 					}

@@ -37,14 +37,15 @@ namespace Braroria.Biomes {
 			// A thickness of 1 or less skips this widening. Each pass turns a cell into 7 when the
 			// cell at x+1, y+1 or both holds 7.
 			for (int i = 0; i < (this.thickness - 1); i++) {
-				for (int j = 0; j < input.Length; j++) {
+				for (int j = 0; j < output.Length; j++) {
 					input[j] = output[j];
 				}
 				for (int y = 0; y < areaHeight; y++) {
 					for (int x = 0; x < areaWidth; x++) {
-						 int surround1 = input[x + (y + 1) * areaWidth];
-						 int surround2 = input[x + 1 + y * areaWidth];
-						 int surround3 = input[x + 1 + (y + 1) * areaWidth];
+						 // Cells past the area's edge are not river output and count as no river.
+						 int surround1 = y + 1 < areaHeight ? input[x + (y + 1) * areaWidth] : -1;
+						 int surround2 = x + 1 < areaWidth ? input[x + 1 + y * areaWidth] : -1;
+						 int surround3 = x + 1 < areaWidth && y + 1 < areaHeight ? input[x + 1 + (y + 1) * areaWidth] : -1;
 						
 						if (surround1 == 7 || surround2 == 7 || surround3 == 7) {
 							output[x + y * areaWidth] = 7;

@@ -21,10 +21,9 @@ namespace Braroria.Generators
         /// </summary>
         protected void Generate(int seed, Chunk chunk, double xPosition, double yPosition, double zPosition)
         {
-            // Lerp's second argument is max minus min, so with the defaults 1 and 6 the width
-            // spans 1 to 5, not 1 to 6.
+            // With the defaults 1 and 6 the width spans 1 to 6.
             Generate(seed, chunk, xPosition, yPosition, zPosition,
-                Mathf.Lerp(Decorator.Instance.cavernMinWidth, Decorator.Instance.cavernMaxWidth - Decorator.Instance.cavernMinWidth, Decorator.Instance.cavernWidthCurve.Evaluate(GameData.threadedRandom.NextFloat())), 0,
+                Mathf.Lerp(Decorator.Instance.cavernMinWidth, Decorator.Instance.cavernMaxWidth, Decorator.Instance.cavernWidthCurve.Evaluate(GameData.threadedRandom.NextFloat())), 0,
                 0, -1, -1, .5f);
         }
         /// <summary>
@@ -85,7 +84,7 @@ namespace Braroria.Generators
                 heightDeviation *= Decorator.Instance.cavesDepthDeviationSmoothing;
 
                 heightDeviationChange += (tileRandom.NextFloat() - tileRandom.NextFloat()) * tileRandom.NextFloat() * Decorator.Instance.cavesDirectionDeviation;
-                heightDeviation += tileRandom.NextFloat() * Decorator.Instance.cavesDepthRange;
+                heightDeviation += (tileRandom.NextFloat() * 2 - 1) * Decorator.Instance.cavesDepthRange;
 
                 // Once, at the split point, the tunnel forks into two narrower branches at right
                 // angles and the parent stops. Branches start at the current length, so they
@@ -159,8 +158,7 @@ namespace Braroria.Generators
                 if (Decorator.Instance.enableCaverns && (1 + GameData.threadedRandom.Next(99)) >= Decorator.Instance.cavernSpawnChance)
                     Generate(GameData.threadedRandom.Next(), chunk, xPosition, yPosition, zPosition);
 
-                // The width is drawn with the cavern curve, not cavesWidthCurve.
-                float width = Mathf.Lerp(Decorator.Instance.cavesMinWidth, Decorator.Instance.cavesMaxWidth, Decorator.Instance.cavernWidthCurve.Evaluate(GameData.threadedRandom.NextFloat()));
+                float width = Mathf.Lerp(Decorator.Instance.cavesMinWidth, Decorator.Instance.cavesMaxWidth, Decorator.Instance.cavesWidthCurve.Evaluate(GameData.threadedRandom.NextFloat()));
                 float startingDirection = GameData.threadedRandom.NextFloat() * Mathf.PI * 2;
                 float depth = (GameData.threadedRandom.NextFloat() - GameData.threadedRandom.NextFloat()) * Mathf.PI * 2;
 

@@ -35,6 +35,9 @@ namespace Braroria.Generators
                 for (int x = 0; x < border; x++)
                 {
                     Biome biome = biomes[z * border + x];
+                    // The biome object is shared by its columns; each column's own rainfall is in
+                    // the array.
+                    biome.rainfall = rainfall[z * border + x];
                     biome.GenerateTerrain(chunk.indexX + x - 1, chunk.indexZ + z - 1);
                     heights[z * border + x] = biome.groundHeight;
                 }

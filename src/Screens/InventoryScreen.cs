@@ -186,6 +186,10 @@ namespace Braroria.Screens
 					tab.icon.sprite = ItemDatabase.Instance.superGroupIcons[(int)superGroups[i]];
 					tab.icon.gameObject.SetActive(true);
 				}
+				else
+				{
+					tab.icon.gameObject.SetActive(false);
+				}
 			}
 
 			for(int i = superGroups.Count; i < tabElements.Count; i++)
@@ -529,7 +533,7 @@ namespace Braroria.Screens
 				}
 				else
 				{
-					if(item.gridIndex[groupIndex] >= this.currentItemSlots.Count)
+					while(item.gridIndex[groupIndex] >= this.currentItemSlots.Count)
 					{
 						GenerateItemSlots(item.group, heading);
 					}

@@ -253,6 +253,10 @@ namespace Braroria.Screens
 		
 		private void CloseScreens() 
 		{
+			// Whatever closes a chest or furnace screen (Escape, Pause, C) saves the chest and
+			// lets the furnace go, as Q does.
+			if (state == State.ChestInventory) ChestManager.Instance.SaveCurrentChest();
+			if (state == State.Smelting) FurnaceManager.Instance.CloseGUI();
 			InventoryScreen.Instance.Hide();
 			Crafting.Instance.Hide();
 			PlayerScreen.Instance.Hide();

@@ -25,6 +25,7 @@ namespace Braroria.StructureBuilding
         int[] solidColliderFaces;
 
         int SolidFaceCount = 0;
+        Mesh builtMesh;
 
         public void Rebuild()
         {
@@ -70,7 +71,13 @@ namespace Braroria.StructureBuilding
             {
                 solidColliderFaces[i] = solidColliderFacesList[i];
             }
+            // The last rebuild's mesh is destroyed, so rebuilds leave no orphaned meshes.
+            if (builtMesh != null)
+            {
+                DestroyImmediate(builtMesh);
+            }
             Mesh newMesh = new Mesh();
+            builtMesh = newMesh;
             newMesh.vertices = solidColliderVertices;
             newMesh.triangles = solidColliderFaces;
             newMesh.RecalculateNormals();
