@@ -317,9 +317,10 @@ namespace Braroria.Biomes
             for (int i = 0; i < neighbourHeights.Count; i++)
             {
                 // This picks the closest neighbour that differs by more than one block.
-                if (Mathf.Abs(neighbourHeights[i] - currentIndex) > 1 && Mathf.Abs(neighbourHeights[i] - currentIndex) < diff)
+                int difference = Mathf.Abs(neighbourHeights[i] - currentIndex);
+                if (difference > 1 && difference < diff)
                 {
-                    diff = Mathf.Abs(neighbourHeights[i] - currentIndex);
+                    diff = difference;
                     blockToUse = i;
                 }
             }
