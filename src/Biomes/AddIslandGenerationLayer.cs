@@ -38,31 +38,31 @@ namespace Braroria.Biomes
             int[] parentData = parent.GetData(areaX - 1, areaZ - 1, parentWidth, parentHeight);
             int[] returnArray = IntCache.GetCachedArray(areaWidth * areaHeight);
 
-            for (int i1 = 0; i1 < areaHeight; i1++)
+            for (int z = 0; z < areaHeight; z++)
             {
-                for (int j1 = 0; j1 < areaWidth; j1++)
+                for (int x = 0; x < areaWidth; x++)
                 {
-                    int cornerBiomes = parentData[j1 + i1 * parentWidth];
-                    int cornerDataXPlus2 = parentData[j1 + 2 + i1 * parentWidth];
-                    int cornerBiomeBZPlus2 = parentData[j1 + (i1 + 2) * parentWidth];
-                    int cornerBiomeXPlus2BZPlus2 = parentData[j1 + 2 + (i1 + 2) * parentWidth];
-                    int chunkBiome = parentData[j1 + 1 + (i1 + 1) * parentWidth];
-                    SetChunkSeed(j1 + areaX, i1 + areaZ);
+                    int cornerData = parentData[x + z * parentWidth];
+                    int cornerDataXPlus2 = parentData[x + 2 + z * parentWidth];
+                    int cornerDataZPlus2 = parentData[x + (z + 2) * parentWidth];
+                    int cornerDataXPlus2ZPlus2 = parentData[x + 2 + (z + 2) * parentWidth];
+                    int centreData = parentData[x + 1 + (z + 1) * parentWidth];
+                    SetChunkSeed(x + areaX, z + areaZ);
 
                     // Land stays land, except land on a coast turns to ocean 1 time in 5. Ocean
                     // surrounded only by ocean stays ocean.
-                    if (chunkBiome != 0 || (cornerBiomes == 0 && cornerDataXPlus2 == 0 && cornerBiomeBZPlus2 == 0 && cornerBiomeXPlus2BZPlus2 == 0))
+                    if (centreData != 0 || (cornerData == 0 && cornerDataXPlus2 == 0 && cornerDataZPlus2 == 0 && cornerDataXPlus2ZPlus2 == 0))
                     {
-                        if (chunkBiome > 0 && (cornerBiomes == 0 || cornerDataXPlus2 == 0 || cornerBiomeBZPlus2 == 0 || cornerBiomeXPlus2BZPlus2 == 0))
+                        if (centreData > 0 && (cornerData == 0 || cornerDataXPlus2 == 0 || cornerDataZPlus2 == 0 || cornerDataXPlus2ZPlus2 == 0))
                         {
                             if (NextInt(5) == 0)
-                                returnArray[j1 + i1 * areaWidth] = 0;
+                                returnArray[x + z * areaWidth] = 0;
                             else
-                                returnArray[j1 + i1 * areaWidth] = chunkBiome;
+                                returnArray[x + z * areaWidth] = centreData;
                         }
                         else
                         {
-                            returnArray[j1 + i1 * areaWidth] = chunkBiome;
+                            returnArray[x + z * areaWidth] = centreData;
                         }
                     }
                     else
@@ -70,25 +70,25 @@ namespace Braroria.Biomes
                         // Reservoir pick: the n-th land diagonal replaces the choice with odds
                         // 1/n, so each land neighbour is equally likely. An ocean cell touching
                         // land becomes land 1 time in 3.
-                        int replaceWithBiome = 1;
+                        int landCorners = 1;
                         int replaceBiome = 1;
 
-                        if (cornerBiomes != 0 && NextInt(replaceWithBiome++) == 0)
-                            replaceBiome = cornerBiomes;
+                        if (cornerData != 0 && NextInt(landCorners++) == 0)
+                            replaceBiome = cornerData;
 
-                        if (cornerDataXPlus2 != 0 && NextInt(replaceWithBiome++) == 0)
+                        if (cornerDataXPlus2 != 0 && NextInt(landCorners++) == 0)
                             replaceBiome = cornerDataXPlus2;
 
-                        if (cornerBiomeBZPlus2 != 0 && NextInt(replaceWithBiome++) == 0)
-                            replaceBiome = cornerBiomeBZPlus2;
+                        if (cornerDataZPlus2 != 0 && NextInt(landCorners++) == 0)
+                            replaceBiome = cornerDataZPlus2;
 
-                        if (cornerBiomeXPlus2BZPlus2 != 0 && NextInt(replaceWithBiome++) == 0)
-                            replaceBiome = cornerBiomeXPlus2BZPlus2;
+                        if (cornerDataXPlus2ZPlus2 != 0 && NextInt(landCorners++) == 0)
+                            replaceBiome = cornerDataXPlus2ZPlus2;
 
                         if (NextInt(3) == 0)
-                            returnArray[j1 + i1 * areaWidth] = replaceBiome;
+                            returnArray[x + z * areaWidth] = replaceBiome;
                         else
-                            returnArray[j1 + i1 * areaWidth] = 0;
+                            returnArray[x + z * areaWidth] = 0;
                     }
                 }
             }
@@ -107,61 +107,61 @@ namespace Braroria.Biomes
             int[] parentData = parent.GetData(areaX - 1, areaZ - 1, parentWidth, parentHeight);
             int[] returnArray = IntCache.GetCachedArray(areaWidth * areaHeight);
 
-            for (int i1 = 0; i1 < areaHeight; i1++)
+            for (int z = 0; z < areaHeight; z++)
             {
-                for (int j1 = 0; j1 < areaWidth; j1++)
+                for (int x = 0; x < areaWidth; x++)
                 {
-                    int cornerData = parentData[j1 + i1 * parentWidth];
-                    int cornerDataXPlus2 = parentData[j1 + 2 + i1 * parentWidth];
-                    int cornerBiomeBZPlus2 = parentData[j1 + (i1 + 2) * parentWidth];
-                    int cornerBiomeXPlus2BZPlus2 = parentData[j1 + 2 + (i1 + 2) * parentWidth];
-                    int chunkData = parentData[j1 + 1 + (i1 + 1) * parentWidth];
-                    SetChunkSeed(j1 + areaX, i1 + areaZ);
+                    int cornerData = parentData[x + z * parentWidth];
+                    int cornerDataXPlus2 = parentData[x + 2 + z * parentWidth];
+                    int cornerDataZPlus2 = parentData[x + (z + 2) * parentWidth];
+                    int cornerDataXPlus2ZPlus2 = parentData[x + 2 + (z + 2) * parentWidth];
+                    int centreData = parentData[x + 1 + (z + 1) * parentWidth];
+                    SetChunkSeed(x + areaX, z + areaZ);
 
-                    if (!Biome.IsBiomeOceanic(chunkData) || Biome.IsBiomeOceanic(cornerData) && Biome.IsBiomeOceanic(cornerDataXPlus2) && Biome.IsBiomeOceanic(cornerBiomeBZPlus2) && Biome.IsBiomeOceanic(cornerBiomeXPlus2BZPlus2))
+                    if (!Biome.IsBiomeOceanic(centreData) || Biome.IsBiomeOceanic(cornerData) && Biome.IsBiomeOceanic(cornerDataXPlus2) && Biome.IsBiomeOceanic(cornerDataZPlus2) && Biome.IsBiomeOceanic(cornerDataXPlus2ZPlus2))
                     {
-                        if (!Biome.IsBiomeOceanic(chunkData))
+                        if (!Biome.IsBiomeOceanic(centreData))
                         {
-                            if (Biome.IsBiomeOceanic(cornerData) || Biome.IsBiomeOceanic(cornerDataXPlus2) || Biome.IsBiomeOceanic(cornerBiomeBZPlus2) || Biome.IsBiomeOceanic(cornerBiomeXPlus2BZPlus2))
+                            if (Biome.IsBiomeOceanic(cornerData) || Biome.IsBiomeOceanic(cornerDataXPlus2) || Biome.IsBiomeOceanic(cornerDataZPlus2) || Biome.IsBiomeOceanic(cornerDataXPlus2ZPlus2))
                             {
                                 if (NextInt(5) == 0)
-                                    returnArray[j1 + i1 * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(cornerData), Biome.ExtractRainfall(cornerData));
+                                    returnArray[x + z * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(cornerData), Biome.ExtractRainfall(cornerData));
                                 else
-                                    returnArray[j1 + i1 * areaWidth] = chunkData;
+                                    returnArray[x + z * areaWidth] = centreData;
                             }
                             else
                             {
-                                returnArray[j1 + i1 * areaWidth] = chunkData;
+                                returnArray[x + z * areaWidth] = centreData;
                             }
                         }
                         else
                         {
-                            returnArray[j1 + i1 * areaWidth] = chunkData;
+                            returnArray[x + z * areaWidth] = centreData;
                         }
                     }
                     else
                     {
-                        int cornerBiomes = 1;
+                        int landCorners = 1;
                         // Default used only when no diagonal is land, which cannot happen in this
                         // branch.
                         int replaceBiome = Biome.CreateRawData(1, 20, 20);
 
-                        if (!Biome.IsBiomeOceanic(cornerData) && NextInt(cornerBiomes++) == 0)
+                        if (!Biome.IsBiomeOceanic(cornerData) && NextInt(landCorners++) == 0)
                             replaceBiome = cornerData;
 
-                        if (!Biome.IsBiomeOceanic(cornerDataXPlus2) && NextInt(cornerBiomes++) == 0)
+                        if (!Biome.IsBiomeOceanic(cornerDataXPlus2) && NextInt(landCorners++) == 0)
                             replaceBiome = cornerDataXPlus2;
 
-                        if (!Biome.IsBiomeOceanic(cornerBiomeBZPlus2) && NextInt(cornerBiomes++) == 0)
-                            replaceBiome = cornerBiomeBZPlus2;
+                        if (!Biome.IsBiomeOceanic(cornerDataZPlus2) && NextInt(landCorners++) == 0)
+                            replaceBiome = cornerDataZPlus2;
 
-                        if (!Biome.IsBiomeOceanic(cornerBiomeXPlus2BZPlus2) && NextInt(cornerBiomes++) == 0)
-                            replaceBiome = cornerBiomeXPlus2BZPlus2;
+                        if (!Biome.IsBiomeOceanic(cornerDataXPlus2ZPlus2) && NextInt(landCorners++) == 0)
+                            replaceBiome = cornerDataXPlus2ZPlus2;
 
                         if (NextInt(3) == 0)
-                            returnArray[j1 + i1 * areaWidth] = replaceBiome;
+                            returnArray[x + z * areaWidth] = replaceBiome;
                         else
-                            returnArray[j1 + i1 * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(replaceBiome), Biome.ExtractRainfall(replaceBiome));
+                            returnArray[x + z * areaWidth] = Biome.CreateRawData(0, Biome.ExtractTemperature(replaceBiome), Biome.ExtractRainfall(replaceBiome));
                     }
                 }
             }

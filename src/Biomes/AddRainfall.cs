@@ -16,7 +16,7 @@ namespace Braroria.Biomes {
 			
 			for (int z = 0; z < areaLength; z++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 SetChunkSeed((long)(x + areaX), z + areaZ);
+					 SetChunkSeed(x + areaX, z + areaZ);
 					 int value = NextInt(rainfallRange);
 					
 					// A roll of 0 gives 30–39, a roll of 1 gives 0–9, and any other roll gives

@@ -12,11 +12,8 @@ namespace Braroria.Biomes {
 		/// parent holds 0 stay 0.
 		/// </summary>
 		public override int[] GetData(int areaX, int areaZ, int areaWidth, int areaLength) {
-			int areaX1 = areaX - 1;
-			int areaZ1 = areaZ - 1;
 			int newAreaWidth = areaWidth + 2;
-			int newAreaLength = areaLength + 2;
-			int[] input = this.parent.GetData(areaX1, areaZ1, newAreaWidth, newAreaLength);
+			int[] input = this.parent.GetData(areaX - 1, areaZ - 1, newAreaWidth, areaLength + 2);
 			
 			int[] output = IntCache.GetCachedArray(areaWidth * areaLength);
 			

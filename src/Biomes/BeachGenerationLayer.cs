@@ -17,7 +17,7 @@ namespace Braroria.Biomes {
 			
 			for (int y = 0; y < areaHeight; y++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 SetChunkSeed((long)(x + areaX), y + areaY);
+					 SetChunkSeed(x + areaX, y + areaY);
 					int id = input[x + 1 + (y + 1) * (areaWidth + 2)];
 					
 					if (!Biome.IsBiomeOceanic(id)) {
@@ -29,7 +29,7 @@ namespace Braroria.Biomes {
 						if (!Biome.IsBiomeOceanic(otherID) && !Biome.IsBiomeOceanic(otherID1) && !Biome.IsBiomeOceanic(otherID2) && !Biome.IsBiomeOceanic(otherID3)) {
 							output[x + y * areaWidth] = id;
 						} else {
-							output[x + y * areaWidth] = Biome.CreateRawData(8, Biome.ExtractTemperature(id), Biome.ExtractRainfall(id));
+							output[x + y * areaWidth] = Biome.CreateRawData((int)BiomeType.Beach, Biome.ExtractTemperature(id), Biome.ExtractRainfall(id));
 						}
 					} else {
 						output[x + y * areaWidth] = id;

@@ -297,8 +297,8 @@ namespace Braroria.Biomes
                 hilliness = LairMaths.ProportionalOffset(rainfall, minRainFall, maxRainFall);
             }
             //work out min and max from hilly and non hilly
-            double maximum = Mathf.Lerp((float)maxHeight, (float)maxHillyHeight, hilliness);
-            double minimum = Mathf.Lerp((float)minHeight, (float)minHillyHeight, hilliness);
+            double maximum = Mathf.Lerp(maxHeight, maxHillyHeight, hilliness);
+            double minimum = Mathf.Lerp(minHeight, minHillyHeight, hilliness);
             newHeight = Mathf.LerpUnclamped((float)minimum, (float)maximum, (float)newHeight);
 
             // Heights are measured up from sea level. For example, sea level 64, height 0.2 and
@@ -344,7 +344,7 @@ namespace Braroria.Biomes
         /// </summary>
         public static int SelectBiome(int temperature, int rainfall, GenerationLayer generationlayer)
         {
-            int temp = 1;
+            int biomeID = 1;
 
             validTemperatures.Clear();
             validRainFalls.Clear();
@@ -376,17 +376,17 @@ namespace Braroria.Biomes
 
             if (validRainFalls.Count == 1)
             {
-                temp = validRainFalls[0];
+                biomeID = validRainFalls[0];
             }
             else if (validRainFalls.Count > 1)
             {
                 // With several matches, the choice comes from the layer's seeded random, so the
                 // same seed picks the same biome.
-                temp = validRainFalls[generationlayer.NextInt(validRainFalls.Count)];
+                biomeID = validRainFalls[generationlayer.NextInt(validRainFalls.Count)];
             }
 
             // When nothing matches, biome 1 is the fallback.
-            return CreateRawData(temp, temperature, rainfall);
+            return CreateRawData(biomeID, temperature, rainfall);
         }
 
         public static int CreateRawData(int biomeID, int temperature, int rainfall)

@@ -20,7 +20,7 @@ namespace Braroria.Biomes {
 			
 			for (int y = 0; y < areaHeight; y++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 SetChunkSeed((long)(x + areaX), y + areaY);
+					 SetChunkSeed(x + areaX, y + areaY);
 					int temperature = input[x + y * areaWidth];
 					int rainFall = rainFallData[x + y * areaWidth];
 					

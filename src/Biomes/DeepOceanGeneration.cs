@@ -10,20 +10,17 @@ namespace Braroria.Biomes {
 		/// neighbours are not counted.
 		/// </summary>
 		public override int[] GetData(int areaX, int areaY, int areaWidth, int areaHeight) {
-			 int areaX1 = areaX - 1;
-			 int areaY1 = areaY - 1;
 			 int newAreaWidth = areaWidth + 2;
-			 int newAreaHeight = areaHeight + 2;
-			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			 int[] input = this.parent.GetData(areaX - 1, areaY - 1, newAreaWidth, areaHeight + 2);
 			 
 			int[] output = IntCache.GetCachedArray(areaWidth * areaHeight);
 			
 			for (int y = 0; y < areaHeight; y++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 int surround1 = input[x + 1 + (y + 0) * (areaWidth + 2)];
-					 int surround2 = input[x + 2 + (y + 1) * (areaWidth + 2)];
-					 int surround3 = input[x + 0 + (y + 1) * (areaWidth + 2)];
-					 int surround4 = input[x + 1 + (y + 2) * (areaWidth + 2)];
+					 int surround1 = input[x + 1 + (y + 0) * newAreaWidth];
+					 int surround2 = input[x + 2 + (y + 1) * newAreaWidth];
+					 int surround3 = input[x + 0 + (y + 1) * newAreaWidth];
+					 int surround4 = input[x + 1 + (y + 2) * newAreaWidth];
 					 int value = input[x + 1 + (y + 1) * newAreaWidth];
 					
 					int sum = 0;

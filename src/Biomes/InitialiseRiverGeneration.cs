@@ -12,7 +12,7 @@ namespace Braroria.Biomes {
 			
 			for (int y = 0; y < areaHeight; y++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 SetChunkSeed((long)(x + areaX), y + areaY);
+					 SetChunkSeed(x + areaX, y + areaY);
 					
 					// Cells with a parent value above 0 draw 2–100001, and ClampData reduces that
 					// to 2 or 3 by parity, so 10 becomes 2 and 11 becomes 3. Other cells get 0.

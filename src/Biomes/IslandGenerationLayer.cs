@@ -15,7 +15,7 @@ namespace Braroria.Biomes {
 			
 			for (int z = 0; z < areaLength; z++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 SetChunkSeed((long)(areaX + x), (long)(areaZ + z));
+					 SetChunkSeed(areaX + x, areaZ + z);
 					output[x + z * areaWidth] = NextInt(islandSpawnChance) == 0 ? 1 : 0;
 				}
 			}

@@ -27,7 +27,7 @@ namespace Braroria.Biomes {
 				// The river marker 7 replaces the id only where the biome id is not 0, keeping
 				// that cell's temperature and rainfall.
 				if (Biome.ExtractID(biomes[i]) != 0) {
-					if (rivers[i] == 7) {
+					if (rivers[i] == (int)BiomeType.River) {
 						data[i] = Biome.CreateRawData(rivers[i], Biome.ExtractTemperature(biomes[i]), Biome.ExtractRainfall(biomes[i]));
 					} else {
 						data[i] = biomes[i];

@@ -11,23 +11,20 @@ namespace Braroria.Biomes {
 		/// for the neighbours.
 		/// </summary>
 		public override int[] GetData(int areaX, int areaY, int areaWidth, int areaHeight) {
-			 int areaX1 = areaX - 1;
-			 int areaY1 = areaY - 1;
 			 int newAreaWidth = areaWidth + 2;
-			 int newAreaHeight = areaHeight + 2;
-			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			 int[] input = this.parent.GetData(areaX - 1, areaY - 1, newAreaWidth, areaHeight + 2);
 			 
 			 int[] output = IntCache.GetCachedArray(areaWidth * areaHeight);
 			
 			for (int y = 0; y < areaHeight; y++) {
 				for (int x = 0; x < areaWidth; x++) {
-					 int surround1 = input[x + 1 + (y + 0) * (areaWidth + 2)];
-					 int surround2 = input[x + 2 + (y + 1) * (areaWidth + 2)];
-					 int surround3 = input[x + 0 + (y + 1) * (areaWidth + 2)];
-					 int surround4 = input[x + 1 + (y + 2) * (areaWidth + 2)];
+					 int surround1 = input[x + 1 + (y + 0) * newAreaWidth];
+					 int surround2 = input[x + 2 + (y + 1) * newAreaWidth];
+					 int surround3 = input[x + 0 + (y + 1) * newAreaWidth];
+					 int surround4 = input[x + 1 + (y + 2) * newAreaWidth];
 					 int value = input[x + 1 + (y + 1) * newAreaWidth];
 					output[x + y * areaWidth] = value;
-					 SetChunkSeed((long)(x + areaX), y + areaY);
+					 SetChunkSeed(x + areaX, y + areaY);
 					
 					if (value == 0 && surround1 == 0 && surround2 == 0 && surround3 == 0 && surround4 == 0) {
 						if (NextInt(2) == 0) {

@@ -8,11 +8,8 @@ namespace Braroria.Biomes {
         }
 		
 		public override int[] GetData(int areaX, int areaY, int areaWidth, int areaHeight) {
-			 int areaX1 = areaX - 1;
-			 int areaY1 = areaY - 1;
 			 int newAreaWidth = areaWidth + 2;
-			 int newAreaHeight = areaHeight + 2;
-			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			 int[] input = this.parent.GetData(areaX - 1, areaY - 1, newAreaWidth, areaHeight + 2);
 			
 			int[] output = IntCache.GetCachedArray(areaWidth * areaHeight);
 			
@@ -29,7 +26,7 @@ namespace Braroria.Biomes {
 					if (value == surround1 && value == surround3 && value == surround2 && value == surround4) {
 						output[x + y * areaWidth] = -1;
 					} else {
-						output[x + y * areaWidth] = 7;
+						output[x + y * areaWidth] = (int)BiomeType.River;
 					}
 				}
 			}
@@ -47,8 +44,8 @@ namespace Braroria.Biomes {
 						 int surround2 = x + 1 < areaWidth ? input[x + 1 + y * areaWidth] : -1;
 						 int surround3 = x + 1 < areaWidth && y + 1 < areaHeight ? input[x + 1 + (y + 1) * areaWidth] : -1;
 						
-						if (surround1 == 7 || surround2 == 7 || surround3 == 7) {
-							output[x + y * areaWidth] = 7;
+						if (surround1 == (int)BiomeType.River || surround2 == (int)BiomeType.River || surround3 == (int)BiomeType.River) {
+							output[x + y * areaWidth] = (int)BiomeType.River;
 						}
 					}
 				}

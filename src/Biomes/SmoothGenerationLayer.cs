@@ -17,11 +17,8 @@ namespace Braroria.Biomes {
 		}
 		
 		public override int[] GetData(int areaX, int areaY, int areaWidth, int areaHeight) {
-			 int areaX1 = areaX - 1;
-			 int areaY1 = areaY - 1;
 			 int newAreaWidth = areaWidth + 2;
-			 int newAreaHeight = areaHeight + 2;
-			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			 int[] input = this.parent.GetData(areaX - 1, areaY - 1, newAreaWidth, areaHeight + 2);
 
 			 int[] output = IntCache.GetCachedArray(areaWidth * areaHeight);
 			
@@ -38,7 +35,7 @@ namespace Braroria.Biomes {
 					// it is checked last. With no pair, the centre stays. The seed is set only
 					// when a draw is needed.
 					if (surround1 == surround2 && surround3 == surround4) {
-						SetChunkSeed((long)(x + areaX), y + areaY);
+						SetChunkSeed(x + areaX, y + areaY);
 						
 						if (NextInt(2) == 0) {
 							value = surround1;

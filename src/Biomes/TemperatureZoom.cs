@@ -13,36 +13,33 @@ namespace Braroria.Biomes {
 		/// grid 18 wide.
 		/// </summary>
 		public override int[] GetData(int areaX, int areaZ, int areaWidth, int areaHeight) {
-			int areaX1 = areaX >> 1;
-			 int areaY1 = areaZ >> 1;
-			 int newAreaWidth = (areaWidth >> 1) + 2;
-			 int newAreaHeight = (areaHeight >> 1) + 2;
-			 int[] input = this.parent.GetData(areaX1, areaY1, newAreaWidth, newAreaHeight);
+			int parentX = areaX >> 1;
+			 int parentZ = areaZ >> 1;
+			 int parentWidth = (areaWidth >> 1) + 2;
+			 int parentHeight = (areaHeight >> 1) + 2;
+			 int[] input = this.parent.GetData(parentX, parentZ, parentWidth, parentHeight);
 			
-			areaX1 += GenerationLayer.offsetX;
-			areaY1 += GenerationLayer.offsetZ;
+			parentX += GenerationLayer.offsetX;
+			parentZ += GenerationLayer.offsetZ;
 			
-			int changedAreaWidth = (newAreaWidth - 1) << 1;
-			 int changedAreaHeight = (newAreaHeight - 1) << 1;
+			int changedAreaWidth = (parentWidth - 1) << 1;
+			 int changedAreaHeight = (parentHeight - 1) << 1;
 			 int[] temporaryData = IntCache.GetCachedArray(changedAreaWidth * changedAreaHeight);
 			
-			for (int y = 0; y < newAreaHeight - 1; y++) {
+			for (int y = 0; y < parentHeight - 1; y++) {
 				int startIndex = (y << 1) * changedAreaWidth;
-				int v11 = 0;
-				for (v11 = 0; v11 < newAreaWidth - 1; v11++) {
+				for (int x = 0; x < parentWidth - 1; x++) {
 					// Seeding at the doubled world position makes repeated or overlapping requests
 					// pick the same values.
-					SetChunkSeed((long)(v11 + areaX1 << 1), y + areaY1 << 1);
-					int v1 = input[v11 + (y + 0) * newAreaWidth];
-					int v2 = input[v11 + (y + 1) * newAreaWidth];
-					int v3 = input[v11 + 1 + (y + 0) * newAreaWidth];
-					 int v4 = input[v11 + 1 + (y + 1) * newAreaWidth];
-					temporaryData[startIndex] = v1;
-					temporaryData[startIndex++ + changedAreaWidth] = SelectDifference(v1, v2);
-					temporaryData[startIndex] = SelectDifference(v1, v3);
-					temporaryData[startIndex++ + changedAreaWidth] = SelectModeOrRandom(v1, v3, v2, v4);
-					v1 = v3;
-					v2 = v4;
+					SetChunkSeed(x + parentX << 1, y + parentZ << 1);
+					int value = input[x + (y + 0) * parentWidth];
+					int value2 = input[x + (y + 1) * parentWidth];
+					int value3 = input[x + 1 + (y + 0) * parentWidth];
+					 int value4 = input[x + 1 + (y + 1) * parentWidth];
+					temporaryData[startIndex] = value;
+					temporaryData[startIndex++ + changedAreaWidth] = SelectDifference(value, value2);
+					temporaryData[startIndex] = SelectDifference(value, value3);
+					temporaryData[startIndex++ + changedAreaWidth] = SelectModeOrRandom(value, value3, value2, value4);
 				}
 			}
 			
