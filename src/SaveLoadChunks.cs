@@ -46,7 +46,7 @@ namespace Braroria
                 int position = 0;
                 // Slot 3 counts ints, not pairs, so the loop steps by 2 until it reaches the end
                 // of the block section.
-                int blockInstructions = loadData[3];
+                int blockInstructions = loadData[InstructionCount];
                 index = StartingIndex;
                 for ( ; index < blockInstructions + StartingIndex; index += 2)
                 {
@@ -66,19 +66,13 @@ namespace Braroria
                         chunk.SetBlockSimple(position, (BlockType)blockType, true);
                         position++;
                     }
-
-                    if(index == blockInstructions - 1)
-                    {
-                        index = blockInstructions - 1;
-                    }
                 }
 
                 int directionPosition = 0;
-                index = 0;
                 index = blockInstructions + StartingIndex;
                 // The direction section starts right after the block section, so it relies on slot
                 // 3 being correct. If slot 3 is wrong, the directions are read from block pairs.
-                for (; index < blockInstructions + StartingIndex + loadData[4]; index += 2)
+                for (; index < blockInstructions + StartingIndex + loadData[DirectionCount]; index += 2)
                 {
                     int amount = loadData[index];
                     int directionType = loadData[index + 1];
@@ -176,13 +170,11 @@ namespace Braroria
             saveData.Add(0);
             saveData.Add(0);
 
-            int i = 0;
             int loops = chunk.blocks.Length;
 
             ushort numberOfInstances = 0;
             ushort previousType = 0;
-            i = 0;
-            for ( ; i < loops; i++)
+            for (int i = 0; i < loops; i++)
             {
                 // Runs are counted in a ushort, so a run longer than 65535 identical blocks would
                 // wrap around and corrupt the count.
@@ -212,17 +204,15 @@ namespace Braroria
             }
             // For example, if the list holds 11 ints after the header, there are 6 block ints,
             // which is 3 pairs.
-            saveData[3] = saveData.Count - 5;
+            saveData[InstructionCount] = saveData.Count - StartingIndex;
         }
         private void SaveDirectionData(Chunk chunk)
         {
-            int i = 0;
             int loops = chunk.blockDirections.Length;
 
             ushort numberOfInstances = 0;
             ushort previousType = 0;
-            i = 0;
-            for (; i < loops; i++)
+            for (int i = 0; i < loops; i++)
             {
                 ushort currentType = (ushort)chunk.blockDirections[i];
                 if (currentType != previousType)
@@ -248,7 +238,7 @@ namespace Braroria
             }
             // The direction length is whatever was added after the block section. This must run
             // after SaveBlockData and before the herd data is appended.
-            saveData[4] = saveData.Count - saveData[3] - StartingIndex;
+            saveData[DirectionCount] = saveData.Count - saveData[InstructionCount] - StartingIndex;
         }
         private void SaveHerdData(Chunk chunk)
         {

@@ -58,7 +58,7 @@ namespace Braroria
         public static void ReadStructureData(Structures structure, ref CachedList<int> blockData, ref int floorLength)
         {
             //load the block data
-            string loadPath = "Structures/" + structure.ToString() + "";
+            string loadPath = "Structures/" + structure.ToString();
             // Resources.Load returns null when the file is missing. In that case floorLength stays
             // 0 and blockData is left unchanged.
             TextAsset blockFile = Resources.Load(loadPath) as TextAsset;

@@ -32,8 +32,6 @@ namespace Braroria.Generators
         /// </summary>
         protected void Generate(int seed, Chunk chunk, double xPosition, double yPosition, double zPosition, float width, float direction, float depth, int length, int startingMaxLength, double heightRatio)
         {
-            int chunkWidth = ChunkManager.Instance.chunkWidth;
-
             float heightDeviationChange = 0;
             float heightDeviation = 0;
             float depthScale = Decorator.Instance.cavesDepthScale;
@@ -106,12 +104,12 @@ namespace Braroria.Generators
                 // Row 0 is never carved, and the top is clamped to the world height.
                 if (lowerY < 1)
                     lowerY = 1;
-                if (upperY > (WorldSettings.Instance.totalWorldHeight))
-                    upperY = (int)WorldSettings.Instance.totalWorldHeight;
+                if (upperY > WorldSettings.Instance.totalWorldHeight)
+                    upperY = WorldSettings.Instance.totalWorldHeight;
 
                 for (int tileX = lowerX; tileX < upperX; tileX++)
                 {
-                    double fromCenterX = ((double)tileX - xPosition) / xSize;
+                    double fromCenterX = (tileX - xPosition) / xSize;
                     for (int tileZ = lowerZ; tileZ < upperZ; tileZ++)
                     {
                         double fromCenterZ = (tileZ - zPosition) / xSize;
@@ -121,7 +119,7 @@ namespace Braroria.Generators
                         {
                             for (int tileY = upperY; tileY > lowerY; tileY--)
                             {
-                                double fromCenterY = ((double)tileY - yPosition) / ySize;
+                                double fromCenterY = (tileY - yPosition) / ySize;
                                 // Tiles below -0.7 of the vertical radius stay solid, which
                                 // flattens the tunnel floor.
                                 if (fromCenterY > -0.7 && fromCenterX * fromCenterX + fromCenterY * fromCenterY + fromCenterZ * fromCenterZ < 1.0)
@@ -164,7 +162,7 @@ namespace Braroria.Generators
 
                 // Multiplying two randoms biases the scale toward 1, so very thick caves are rare.
                 if (1 + GameData.threadedRandom.Next(99) <= Decorator.Instance.thickerCaveChance)
-                    width *= GameData.threadedRandom.NextFloat() * GameData.threadedRandom.NextFloat() * (float)(Decorator.Instance.thickerCavesMaxScale - 1) + 1;
+                    width *= GameData.threadedRandom.NextFloat() * GameData.threadedRandom.NextFloat() * (Decorator.Instance.thickerCavesMaxScale - 1) + 1;
 
                 // cavesMinWidth is added back per step in Generate, so it is removed here to avoid
                 // counting it twice.

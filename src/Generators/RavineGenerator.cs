@@ -25,7 +25,6 @@ namespace Braroria.Generators
             bool foundStop = false;
             int foundBlocks = 0;
 
-            int chunkWidth = ChunkManager.Instance.chunkWidth;
             double minWidth = Decorator.Instance.ravineMinWidth;
 
             System.Random tileRandom = new System.Random(seed);
@@ -52,7 +51,7 @@ namespace Braroria.Generators
             float minHeightMultiplier = 1 - Decorator.Instance.ravineHeightDeviation;
             for (int length = 0; length < startingMaxLength; length++)
             {
-                double xSize = (minWidth + Math.Sin(((double)length * Math.PI) / (double)startingMaxLength) * width);
+                double xSize = (minWidth + Math.Sin(length * Math.PI / startingMaxLength) * width);
                 double ySize = (xSize * heightRatio);
 
                 xSize *= minWidthMultiplier + tileRandom.NextFloat() * widthDeviation;
@@ -89,7 +88,7 @@ namespace Braroria.Generators
                 foundBlocks = 0;
                 for (int tileX = lowerX; tileX < upperX; tileX++)
                 {
-                    double xSizeFromCenter = ((double)tileX - xPosition) / xSize;
+                    double xSizeFromCenter = (tileX - xPosition) / xSize;
                     for (int tileZ = lowerZ; tileZ < upperZ; tileZ++)
                     {
                         double zSizeFromCenter = (tileZ - zPosition) / xSize;
@@ -97,7 +96,7 @@ namespace Braroria.Generators
                         {
                             for (int tileY = lowerY; tileY < upperY; tileY++)
                             {
-                                double ySizeFromCenter = ((double)tileY - yPosition) / ySize;
+                                double ySizeFromCenter = (tileY - yPosition) / ySize;
 
                                 // Higher data factors narrow that row, and dividing by heightRatio
                                 // stretches the shape vertically. data[tileY - 1] relies on lowerY

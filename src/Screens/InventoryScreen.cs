@@ -166,7 +166,7 @@ namespace Braroria.Screens
 				}
 				else
 				{
-					newInstance = Instantiate(inventoryTabPrefab.gameObject) as GameObject;
+					newInstance = Instantiate(inventoryTabPrefab.gameObject);
 					newInstance.transform.SetParent(tabParent);
 					// New tabs are laid out left to right, each one selected-sprite texture width
 					// plus tabSpacing further along. With a 64 px texture and a spacing of 8, tab
@@ -319,7 +319,7 @@ namespace Braroria.Screens
 				}
 				if(newHeading == null)
 				{
-					var instance = Instantiate(groupHeadingPrefab.gameObject) as GameObject;
+					var instance = Instantiate(groupHeadingPrefab.gameObject);
 					newHeading = instance.GetComponent<InventoryGroupHeading>();
 					if(itemGroupsLayout == null)
 						Debug.LogError("null");
@@ -408,7 +408,7 @@ namespace Braroria.Screens
 				newRow.GetComponent<HorizontalLayoutGroup>().childForceExpandHeight = false;
 				for(int i = 0; i < itemSlotColumnCount; i++)
 				{
-					newObject = Instantiate(emptyItemSlotPrefab.gameObject) as GameObject;
+					newObject = Instantiate(emptyItemSlotPrefab.gameObject);
 					newObject.transform.SetParent(newRow.transform);
 					newObject.transform.localScale = Vector3.one;
 					newObject.transform.localPosition = Vector3.zero;
@@ -572,7 +572,7 @@ namespace Braroria.Screens
 		/// </summary>
 		public InventoryUIItem CreateIcon()
 		{
-			GameObject newObject = Instantiate(inventoryItemPrefab.gameObject) as GameObject;
+			GameObject newObject = Instantiate(inventoryItemPrefab.gameObject);
 			newObject.transform.localScale = Vector3.one;
 
 			InventoryUIItem gridItemData = newObject.GetComponent<InventoryUIItem>();
