@@ -161,7 +161,7 @@ namespace Example
             return text;
         }
 
-        static string Item(ItemData item)
+        static string ItemName(ItemData item)
         {
             return item.type == Enums.ItemType.Block ? item.blockType.ToString() : item.type.ToString();
         }
@@ -172,8 +172,7 @@ namespace Example
         public static string Status()
         {
             Dictionary<string, string> fields = new Dictionary<string, string>();
-            Vector3 position = Scene.player.transform.position;
-            fields["pos"] = new Index(position).ToString().Replace('_', ' ');
+            fields["pos"] = new Index(Scene.player.transform.position).ToString().Replace('_', ' ');
             Renderer box = CameraEventsSender.Instance.selectedBlockMesh;
             if (box.enabled)
             {
@@ -185,8 +184,8 @@ namespace Example
                 fields["looking at"] = "none";
             fields["screen"] = UIManager.Instance.state.ToString();
             ItemData held = HUDScreen.Instance.GetCurrentItem();
-            fields["held"] = held == null ? "nothing" : Item(held) + " x" + held.count;
-            fields["inventory"] = string.Join(", ", ItemDatabase.Instance.inventory.Where(i => i != null).Select(i => Item(i) + " x" + i.count));
+            fields["held"] = held == null ? "nothing" : ItemName(held) + " x" + held.count;
+            fields["inventory"] = string.Join(", ", ItemDatabase.Instance.inventory.Where(i => i != null).Select(i => ItemName(i) + " x" + i.count));
             fields["swimming"] = Scene.player.motor.isSwimming ? "yes" : "no";
             fields["climbing"] = Scene.player.motor.isClimbing ? "yes" : "no";
             fields["water overlay"] = UIManager.Instance.waterOverlay.gameObject.activeSelf ? "on" : "off";
@@ -204,7 +203,7 @@ namespace Example
                 fields["inventory screen"] = tabs + " tabs, " + slots + " slots, " + icons + " icons, " + headings + " headings";
             }
             Sprite map = MiniMap.Instance.mapImage.sprite;
-            fields["map"] = map == null ? "none" : map.texture.width + "x" + map.texture.height + " centre " + ColourName(map.texture.GetPixel(map.texture.width / 2, map.texture.height / 2));
+            fields["map"] = map == null ? "none" : map.texture.width + "x" + map.texture.height + " centre " + ColourText(map.texture.GetPixel(map.texture.width / 2, map.texture.height / 2));
             fields["time"] = Time.time.ToString("0.0", CultureInfo.InvariantCulture);
 
             string status = string.Join(" | ", fields.Select(f => f.Key + ": " + f.Value));
@@ -215,11 +214,10 @@ namespace Example
 
         static float DeltaAngle(float from, float to)
         {
-            float delta = ((to - from) % 360 + 540) % 360 - 180;
-            return delta;
+            return ((to - from) % 360 + 540) % 360 - 180;
         }
 
-        static string ColourName(Color colour)
+        static string ColourText(Color colour)
         {
             return "(" + colour.r.ToString("0.00", CultureInfo.InvariantCulture) + ", " + colour.g.ToString("0.00", CultureInfo.InvariantCulture) + ", " + colour.b.ToString("0.00", CultureInfo.InvariantCulture) + ")";
         }

@@ -9,7 +9,7 @@ using Braroria.Screens;
 using Enums;
 using HUD;
 using Objects;
-using L = Braroria.Biomes.BiomeManager.LayerType;
+using LayerType = Braroria.Biomes.BiomeManager.LayerType;
 
 namespace Example
 {
@@ -312,22 +312,22 @@ namespace Example
             biomes[4].grassBlock = BlockType.SnowGrass;
             manager.biomes = biomes;
 
-            Layer(manager, L.IslandGeneration, 1, 0, 2);
-            Layer(manager, L.FuzzyZoom, 2, 0, 0);
-            Layer(manager, L.AddIslands, 3, 1, 1);
-            Layer(manager, L.Zoom, 4, 2, 0);
-            Layer(manager, L.RemoveExcessOcean, 5, 3, 0);
-            Layer(manager, L.AddTemperatures, 6, 4, 4);
-            Layer(manager, L.AddRainfall, 7, 5, 4);
-            Layer(manager, L.BiomeGeneration, 8, 5, 6);
-            Layer(manager, L.MagnifyZoom, 9, 7, 3);
-            Layer(manager, L.Smooth, 10, 8, 2);
-            Layer(manager, L.Beaches, 11, 9, 0);
-            Layer(manager, L.Zoom, 12, 10, 0);
-            Layer(manager, L.Smooth, 13, 11, 1);
+            Layer(manager, LayerType.IslandGeneration, 1, 0, 2);
+            Layer(manager, LayerType.FuzzyZoom, 2, 0, 0);
+            Layer(manager, LayerType.AddIslands, 3, 1, 1);
+            Layer(manager, LayerType.Zoom, 4, 2, 0);
+            Layer(manager, LayerType.RemoveExcessOcean, 5, 3, 0);
+            Layer(manager, LayerType.AddTemperatures, 6, 4, 4);
+            Layer(manager, LayerType.AddRainfall, 7, 5, 4);
+            Layer(manager, LayerType.BiomeGeneration, 8, 5, 6);
+            Layer(manager, LayerType.MagnifyZoom, 9, 7, 3);
+            Layer(manager, LayerType.Smooth, 10, 8, 2);
+            Layer(manager, LayerType.Beaches, 11, 9, 0);
+            Layer(manager, LayerType.Zoom, 12, 10, 0);
+            Layer(manager, LayerType.Smooth, 13, 11, 1);
         }
 
-        static void Layer(BiomeManager manager, L type, int seed, int parent, int parameter)
+        static void Layer(BiomeManager manager, LayerType type, int seed, int parent, int parameter)
         {
             manager.generationTypes.Add(type);
             manager.generationSeeds.Add(seed);

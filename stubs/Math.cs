@@ -40,10 +40,10 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
         public override string ToString() => ToString("F1");
-        public string ToString(string f) => "(" + F.S(x, f) + ", " + F.S(y, f) + ")";
+        public string ToString(string f) => "(" + Invariant.Text(x, f) + ", " + Invariant.Text(y, f) + ")";
     }
 
-    static class F { public static string S(float v, string f) => v.ToString(f, CultureInfo.InvariantCulture); }
+    static class Invariant { public static string Text(float v, string f) => v.ToString(f, CultureInfo.InvariantCulture); }
 
     public struct Vector3
     {
@@ -87,7 +87,7 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
         public override string ToString() => ToString("F1");
-        public string ToString(string f) => "(" + F.S(x, f) + ", " + F.S(y, f) + ", " + F.S(z, f) + ")";
+        public string ToString(string f) => "(" + Invariant.Text(x, f) + ", " + Invariant.Text(y, f) + ", " + Invariant.Text(z, f) + ")";
     }
 
     public struct Vector4
@@ -107,7 +107,7 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
         public override bool Equals(object o) => o is Vector4 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() => "(" + F.S(x, "F1") + ", " + F.S(y, "F1") + ", " + F.S(z, "F1") + ", " + F.S(w, "F1") + ")";
+        public override string ToString() => "(" + Invariant.Text(x, "F1") + ", " + Invariant.Text(y, "F1") + ", " + Invariant.Text(z, "F1") + ", " + Invariant.Text(w, "F1") + ")";
     }
 
     public struct Quaternion
@@ -132,7 +132,7 @@ namespace UnityEngine
                 Vector3 c0 = this * Vector3.right, c1 = this * Vector3.up, c2 = this * Vector3.forward; // rotation matrix columns
                 float ex, ey, ez;
                 if (c2.y < 0.99999f && c2.y > -0.99999f) { ex = (float)Math.Asin(-c2.y); ey = (float)Math.Atan2(c2.x, c2.z); ez = (float)Math.Atan2(c0.y, c1.y); }
-                else { ex = (c2.y < 0 ? 1 : -1) * (float)Math.PI / 2; ey = (float)Math.Atan2(-c0.z, c0.x); ez = 0; }
+                else { ex = (c2.y < 0 ? 1 : -1) * Mathf.PI / 2; ey = (float)Math.Atan2(-c0.z, c0.x); ez = 0; }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
             set => this = Euler(value);
@@ -176,7 +176,7 @@ namespace UnityEngine
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public override bool Equals(object o) => o is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() => "(" + F.S(x, "F5") + ", " + F.S(y, "F5") + ", " + F.S(z, "F5") + ", " + F.S(w, "F5") + ")";
+        public override string ToString() => "(" + Invariant.Text(x, "F5") + ", " + Invariant.Text(y, "F5") + ", " + Invariant.Text(z, "F5") + ", " + Invariant.Text(w, "F5") + ")";
     }
 
     public static class Mathf
@@ -241,7 +241,7 @@ namespace UnityEngine
         public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
         public override bool Equals(object o) => o is Color c && ((Vector4)this).Equals((Vector4)c);
         public override int GetHashCode() => ((Vector4)this).GetHashCode();
-        public override string ToString() => "RGBA(" + F.S(r, "F3") + ", " + F.S(g, "F3") + ", " + F.S(b, "F3") + ", " + F.S(a, "F3") + ")";
+        public override string ToString() => "RGBA(" + Invariant.Text(r, "F3") + ", " + Invariant.Text(g, "F3") + ", " + Invariant.Text(b, "F3") + ", " + Invariant.Text(a, "F3") + ")";
     }
 
     public struct Rect
@@ -256,7 +256,7 @@ namespace UnityEngine
         public float xMax => x + width;
         public float yMax => y + height;
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public override string ToString() => "(x:" + F.S(x, "F2") + ", y:" + F.S(y, "F2") + ", width:" + F.S(width, "F2") + ", height:" + F.S(height, "F2") + ")";
+        public override string ToString() => "(x:" + Invariant.Text(x, "F2") + ", y:" + Invariant.Text(y, "F2") + ", width:" + Invariant.Text(width, "F2") + ", height:" + Invariant.Text(height, "F2") + ")";
     }
 
     public struct Ray

@@ -11,7 +11,7 @@ namespace Tests
 {
     public class FeatureTests
     {
-        static string[] PlaceAt10(int item)
+        static string[] PlaceAt8_25_10(int item)
         {
             return new[] { "select " + item, "look 8 24.5 10", "press Build", "look 8 25.2 10" };
         }
@@ -49,7 +49,7 @@ namespace Tests
         public void ADoorHasItsTopHalfAndAClickOpensItAndASecondClosesIt()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(4));
+            Game.Run(PlaceAt8_25_10(4));
             Assert.Contains("Door facing Back state 0 offset (0.0, 0.0, -0.4, 1.0)", Game.Run("block 8 25 10"));
             Assert.Contains("CheckNeighbour facing Bottom", Game.Run("block 8 26 10"));
             Game.Run("wait 0.5", "press Build");
@@ -95,7 +95,7 @@ namespace Tests
         public void EnteringALadderStartsClimbingAndLeavingItStops()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(5));
+            Game.Run(PlaceAt8_25_10(5));
             Assert.Contains("Ladder", Game.Run("block 8 25 10"));
             Assert.Contains("climbing: yes", Game.Run("move 8 25 10"));
             Assert.Contains("climbing: yes", Game.Run("frames 2"));
@@ -116,7 +116,7 @@ namespace Tests
         public void AChestOpensKeepsWhatIsStoredAndDropsItWhenBroken()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(1));
+            Game.Run(PlaceAt8_25_10(1));
             Assert.Contains("screen: ChestInventory", Game.Run("press Build"));
             Assert.Contains("OpenedOakChest facing Back", Game.Run("block 8 25 10"));
             Assert.Equal(0, ChestScreen.Instance.StoreItem(8));
@@ -131,7 +131,7 @@ namespace Tests
         public void BreakingAChestDropsOnlyItsOwnContents()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(1));
+            Game.Run(PlaceAt8_25_10(1));
             Game.Run("press Build");
             ChestScreen.Instance.StoreItem(8);
             Game.Run("key Q", "select 2", "look 9 24.5 10", "wait 0.3", "press Build", "look 9 25.2 10", "press Build");
@@ -145,7 +145,7 @@ namespace Tests
         public void ABenchOpensCraftingAndWalkingAwayClosesItWithoutOpeningOptions()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(7));
+            Game.Run(PlaceAt8_25_10(7));
             Assert.Contains("screen: Crafting", Game.Run("press Build"));
             Assert.Contains("screen: None", Game.Run("move 8 25 6.5"));
             Assert.Contains("looking at: CraftingBench 8 25 10 | screen: None", Game.Run("wait 0.5"));
@@ -156,7 +156,7 @@ namespace Tests
         public void AFurnaceRegistersOpensClosesWithQAndALitOneDropsAPlainFurnace()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(3));
+            Game.Run(PlaceAt8_25_10(3));
             Assert.True(FurnaceManager.Instance.HasFurnace(new Index(8, 25, 10)));
             Assert.Contains("screen: Smelting", Game.Run("press Build"));
             Assert.True(FurnaceUI.Instance.gameObject.activeSelf);
@@ -173,7 +173,7 @@ namespace Tests
         public void ASaplingStillStandingGrowsIntoATree()
         {
             BlockTests.Start();
-            Game.Run(PlaceAt10(6));
+            Game.Run(PlaceAt8_25_10(6));
             Game.Run("look 9 24.5 10", "wait 0.3", "press Build", "look 9 25.2 10", "press Destroy");
             Assert.Contains("Sapling", Game.Run("block 8 25 10"));
             Game.Run("wait 11");

@@ -56,7 +56,7 @@ namespace Tests
                         Assert.Equal(around[centre], islands[i]);
                 }
             }
-            Assert.All(new RiverGeneration(5, parent, 2).GetData(0, 0, 8, 8), value => Assert.Contains(value, new[] { -1, 7 }));
+            Assert.All(new RiverGeneration(5, parent, 2).GetData(0, 0, 8, 8), value => Assert.Contains(value, new[] { -1, (int)BiomeType.River }));
             // A slot whose biome is gone reads as unset, and its columns fall back on biome 0.
             UnityEngine.Object.Destroy(manager.biomes[1]);
             Biome[] biomes = null;
@@ -149,7 +149,7 @@ namespace Tests
         public void GetBlockLaysBedrockStoneDirtGrassAndWaterUpToSeaLevel()
         {
             Game.Start();
-            Biome biome = BiomeManager.Instance.biomes[1];
+            Biome biome = BiomeManager.Instance.GetBiome(BiomeType.Plains);
             System.Random random = new System.Random(1);
             biome.groundHeight = 20.5;
             int[] low = { 0, 3, 19, 20, 21, 23, 24 };
@@ -178,7 +178,7 @@ namespace Tests
         public void DecoratorTakesStructureAndHerdSettingsOnlyFromTheChunksOwnBiomes()
         {
             Game.Start();
-            Biome plains = BiomeManager.Instance.biomes[1], forest = BiomeManager.Instance.biomes[2];
+            Biome plains = BiomeManager.Instance.GetBiome(BiomeType.Plains), forest = BiomeManager.Instance.GetBiome(BiomeType.Forest);
             forest.structureTypes = new[] { Structures.Well };
             forest.herdTypes = new[] { AnimalTypes.Sheep };
             forest.structureSpawnChance = forest.herdSpawnChance = new[] { 40f };

@@ -26,33 +26,33 @@ namespace Braroria.Generators
         public static void Generate(Chunk chunk, bool fillBlocks = true)
         {
             int width = ChunkManager.Instance.chunkWidth;
-            int border = width + 2;
+            int paddedWidth = width + 2;
             // One column of border on each side, so smoothing sees the neighbour chunks'
             // heights and the terrain meets at chunk edges.
-            BiomeManager.Instance.biomeMap.GetBiomesForGeneration(ref biomes, ref rainfall, chunk.indexX - 1, chunk.indexZ - 1, border, border);
-            double[] heights = new double[border * border];
-            for (int z = 0; z < border; z++)
-                for (int x = 0; x < border; x++)
+            BiomeManager.Instance.biomeMap.GetBiomesForGeneration(ref biomes, ref rainfall, chunk.indexX - 1, chunk.indexZ - 1, paddedWidth, paddedWidth);
+            double[] heights = new double[paddedWidth * paddedWidth];
+            for (int z = 0; z < paddedWidth; z++)
+                for (int x = 0; x < paddedWidth; x++)
                 {
-                    Biome biome = biomes[z * border + x];
+                    Biome biome = biomes[z * paddedWidth + x];
                     // The biome object is shared by its columns; each column's own rainfall is in
                     // the array.
-                    biome.rainfall = rainfall[z * border + x];
+                    biome.rainfall = rainfall[z * paddedWidth + x];
                     biome.GenerateTerrain(chunk.indexX + x - 1, chunk.indexZ + z - 1);
-                    heights[z * border + x] = biome.groundHeight;
+                    heights[z * paddedWidth + x] = biome.groundHeight;
                 }
 
             List<int> neighbourHeights = new List<int>(4);
             for (int z = 0; z < width; z++)
                 for (int x = 0; x < width; x++)
                 {
-                    int centre = (z + 1) * border + x + 1;
+                    int centre = (z + 1) * paddedWidth + x + 1;
                     Biome biome = biomes[centre];
                     neighbourHeights.Clear();
                     neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre - 1]));
                     neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre + 1]));
-                    neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre - border]));
-                    neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre + border]));
+                    neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre - paddedWidth]));
+                    neighbourHeights.Add(Mathf.FloorToInt((float)heights[centre + paddedWidth]));
                     double height = heights[centre];
                     biome.groundHeight = height;
                     biome.SmoothHeight(neighbourHeights, ref height);

@@ -155,7 +155,7 @@ namespace Braroria
 		/// </summary>
 		public Item SpawnPickUp(ItemType type, BlockType subType, int count, Vector3 position, bool addExplodeForce)
 		{
-			GameObject newObject = Instantiate(pickUpPrefab.gameObject) as GameObject;
+			GameObject newObject = Instantiate(pickUpPrefab.gameObject);
 			if (addExplodeForce)
 				position += new Vector3(Random.Range(-ExplodeScatter, ExplodeScatter), 0, Random.Range(-ExplodeScatter, ExplodeScatter));
 			newObject.transform.position = position;

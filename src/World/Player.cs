@@ -52,7 +52,7 @@ namespace Braroria
             AudioDatabase.Instance.PlayClip(block.onHitSound, blockInfo.GetPosition());
 
             if (blockDamageEffect == null)
-                blockDamageEffect = (BlockDamageEffect)Instantiate(blockDamageEffectPrefab);
+                blockDamageEffect = Instantiate(blockDamageEffectPrefab);
             if (damage >= block.durability)
             {
                 blockDamageEffect.gameObject.SetActive(false);

@@ -116,7 +116,7 @@ namespace Braroria
             for (int i = 0; i < count; i++)
             {
                 GameObject prefab = animalPrefabs != null && (int)animal < animalPrefabs.Length ? animalPrefabs[(int)animal] : null;
-                GameObject member = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject(animal.ToString());
+                GameObject member = prefab != null ? Instantiate(prefab) : new GameObject(animal.ToString());
                 member.transform.SetParent(herdObject.transform, false);
                 member.transform.localPosition = new Vector3(i % 2, 0, i / 2);
                 herd.members.Add(member);
