@@ -32,8 +32,8 @@ namespace Braroria.Generators
         /// </summary>
         protected void Generate(int seed, Chunk chunk, double xPosition, double yPosition, double zPosition, float width, float direction, float depth, int length, int startingMaxLength, double heightRatio)
         {
-            float heightDeviationChange = 0;
-            float heightDeviation = 0;
+            float directionChange = 0;
+            float depthChange = 0;
             float depthScale = Decorator.Instance.cavesDepthScale;
 
             // All shape randomness comes from this local seeded generator, so a given seed always
@@ -75,14 +75,14 @@ namespace Braroria.Generators
 
                 // Direction and depth drift by smoothed random changes, which makes the tunnel
                 // wander instead of turning abruptly.
-                direction += heightDeviationChange * Decorator.Instance.caveDirectionDeviationStrength;
-                depth += heightDeviation;
+                direction += directionChange * Decorator.Instance.caveDirectionDeviationStrength;
+                depth += depthChange;
 
-                heightDeviationChange *= Decorator.Instance.cavesDirectionDeviationDecay;
-                heightDeviation *= Decorator.Instance.cavesDepthDeviationSmoothing;
+                directionChange *= Decorator.Instance.cavesDirectionDeviationDecay;
+                depthChange *= Decorator.Instance.cavesDepthDeviationSmoothing;
 
-                heightDeviationChange += (tileRandom.NextFloat() - tileRandom.NextFloat()) * tileRandom.NextFloat() * Decorator.Instance.cavesDirectionDeviation;
-                heightDeviation += (tileRandom.NextFloat() * 2 - 1) * Decorator.Instance.cavesDepthRange;
+                directionChange += (tileRandom.NextFloat() - tileRandom.NextFloat()) * tileRandom.NextFloat() * Decorator.Instance.cavesDirectionDeviation;
+                depthChange += (tileRandom.NextFloat() * 2 - 1) * Decorator.Instance.cavesDepthRange;
 
                 // Once, at the split point, the tunnel forks into two narrower branches at right
                 // angles and the parent stops. Branches start at the current length, so they

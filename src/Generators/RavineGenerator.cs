@@ -29,8 +29,8 @@ namespace Braroria.Generators
 
             System.Random tileRandom = new System.Random(seed);
 
-            float heightDeviationChange = 0;
-            float heightDeviation = 0;
+            float directionChange = 0;
+            float rowFactor = 0;
 
 
             // Every row gets a factor of 1 to 2, squared to 1 to 4, and a new value is picked
@@ -38,13 +38,13 @@ namespace Braroria.Generators
             for (int i = 0; i < WorldSettings.Instance.totalWorldHeight; i++)
             {
                 if (i == 0 || tileRandom.Next(3) == 0)
-                    heightDeviation = 1 + tileRandom.NextFloat() * tileRandom.NextFloat();
+                    rowFactor = 1 + tileRandom.NextFloat() * tileRandom.NextFloat();
 
-                data[i] = heightDeviation * heightDeviation;
+                data[i] = rowFactor * rowFactor;
             }
             int startingMaxLength = (int)Mathf.Lerp(Decorator.Instance.ravineMinLength, Decorator.Instance.ravineMaxLength, Decorator.Instance.ravineLengthCurve.Evaluate(tileRandom.NextFloat()));
 
-            float heightDeviationDivider = 1f / Decorator.Instance.ravineDirectionSmoothing;
+            float directionChangeScale = 1f / Decorator.Instance.ravineDirectionSmoothing;
             float minWidthMultiplier = 1 - widthDeviation;
             // With a deviation of 2, the height multiplier ranges from -1 to 1, so ySize can be
             // negative on some steps.
@@ -60,10 +60,10 @@ namespace Braroria.Generators
                 xPosition += Math.Cos(startingDirection);
                 zPosition += Math.Sin(startingDirection);
 
-                startingDirection += heightDeviationChange * heightDeviationDivider;
-                heightDeviationChange *= .5f;
+                startingDirection += directionChange * directionChangeScale;
+                directionChange *= .5f;
 
-                heightDeviationChange += (tileRandom.NextFloat() - tileRandom.NextFloat()) * tileRandom.NextFloat() * Decorator.Instance.ravineDirectionDeviation;
+                directionChange += (tileRandom.NextFloat() - tileRandom.NextFloat()) * tileRandom.NextFloat() * Decorator.Instance.ravineDirectionDeviation;
 
                 int lowerX = LairMaths.FloorDouble(xPosition - xSize);
                 int upperX = LairMaths.FloorDouble(xPosition + xSize);
