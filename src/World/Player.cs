@@ -121,10 +121,3 @@ namespace Braroria
         }
     }
 }
-
-namespace Braroria.GameItems
-{
-    public class Seed : BlockEvents
-    {
-    }
-}

@@ -1,0 +1,6 @@
+namespace Braroria.GameItems
+{
+    public class Seed : BlockEvents
+    {
+    }
+}
