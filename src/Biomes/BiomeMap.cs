@@ -64,7 +64,7 @@ namespace Braroria.Biomes
             //Down the road when we add a decorator pallete we must add the idea of rainfall and temperature assessment
             int index = Biome.ExtractID(rawData);
             int temperature = Biome.ExtractTemperature(rawData);
-            int rainfall = rawData % 1000;
+            int rainfall = Biome.ExtractRainfall(rawData);
             if (index >= 0 && index < BiomeManager.Instance.biomes.Length)
             {
                 Biome b = BiomeManager.Instance.biomes[index];
